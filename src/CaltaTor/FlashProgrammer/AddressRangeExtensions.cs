@@ -154,7 +154,7 @@ namespace CaltaTor.FlashProgrammer
                     list.Add(new((uint)i, item.Start - 1u));
                 }
 
-                i = item.End + 1;
+                i = item.End + 1L;
             }
 
             // The trailing gap runs to uint.MaxValue. For example, [0x100,0x1FF] inverts to
@@ -171,8 +171,9 @@ namespace CaltaTor.FlashProgrammer
         {
             List<AddressRange> list = new();
 
-            foreach (AddressRange item in e)
+            foreach (AddressRange range in e)
             {
+                var item = range;
                 // The start and the end are each aligned with the erase unit at that address,
                 // since the unit size can differ between areas.
                 item.Align(i.Memory.GetEraseUnitSize(item.Start), i.Memory.GetEraseUnitSize(item.End));
@@ -188,8 +189,9 @@ namespace CaltaTor.FlashProgrammer
         {
             List<AddressRange> list = new();
 
-            foreach (AddressRange item in e)
+            foreach (AddressRange range in e)
             {
+                var item = range;
                 item.Align(i.Memory.GetWriteUnitSize(item.Start), i.Memory.GetWriteUnitSize(item.End));
                 list.Add(item);
             }

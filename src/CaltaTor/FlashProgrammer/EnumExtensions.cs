@@ -1,5 +1,4 @@
 using System;
-using Com.CaltaTor.FlashProgrammer.Api;
 
 namespace CaltaTor.FlashProgrammer
 {

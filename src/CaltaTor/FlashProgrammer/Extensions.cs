@@ -81,6 +81,11 @@ namespace CaltaTor.FlashProgrammer
         /// </summary>
         public static uint AlignDown(this uint value, int alignment) => alignment == 0 ? value : (uint)((long)value - ((long)value % alignment));
 
+        /// <summary>
+        /// Upper-case hex digits, padded with zeros to at least digits characters.
+        /// </summary>
+        public static string ToHexString(this uint value, int digits) => value.ToString("X" + digits);
+
         public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             if (dictionary.ContainsKey(key))

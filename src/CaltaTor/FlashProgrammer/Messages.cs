@@ -1,4 +1,3 @@
-using Com.CaltaTor.FlashProgrammer.Api;
 using CaltaTor.FlashProgrammer.Api;
 using CaltaTor.FlashProgrammer.DataType;
 using System;

@@ -1,4 +1,3 @@
-using Com.CaltaTor.FlashProgrammer.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;

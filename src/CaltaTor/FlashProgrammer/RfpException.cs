@@ -1,4 +1,3 @@
-using Com.CaltaTor.FlashProgrammer.Api;
 using System;
 
 namespace CaltaTor.FlashProgrammer

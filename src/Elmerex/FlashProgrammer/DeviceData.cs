@@ -1,5 +1,3 @@
-using Elmerex.FlashProgrammer.Type;
-
 namespace Elmerex.FlashProgrammer
 {
     public static class DeviceData

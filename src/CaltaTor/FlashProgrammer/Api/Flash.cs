@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CaltaTor.FlashProgrammer.Common;
 using CaltaTor.FlashProgrammer.ComponentModel;
 using CaltaTor.FlashProgrammer.DataType;
 using CaltaTor.FlashProgrammer.Native;

@@ -1,6 +1,6 @@
 using CaltaTor.FlashProgrammer.DataType;
 using CaltaTor.FlashProgrammer.Native;
-using CaltaTor.FlashProgrammer.Native.NativeType;
+using static CaltaTor.FlashProgrammer.Native.NativeType;
 using System.Runtime.InteropServices;
 
 namespace CaltaTor.FlashProgrammer.ComponentModel;

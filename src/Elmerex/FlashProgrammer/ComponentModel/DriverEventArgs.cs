@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Elmerex.FlashProgrammer.Common;
-using Elmerex.FlashProgrammer.Type;
+using CaltaTor.FlashProgrammer.DataType;
 using Elmerex.FlashProgrammer.Native;
 
 namespace Elmerex.FlashProgrammer.ComponentModel

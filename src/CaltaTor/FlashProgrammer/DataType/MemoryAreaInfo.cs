@@ -1,18 +1,22 @@
-using Elmerex.FlashProgrammer.Native.NativeType;
+using static CaltaTor.FlashProgrammer.Native.NativeType;
 using System;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
-    public class MemoryAreaInfo
+    public class MemoryAreaInfo : IMemoryAreaInfo
     {
         /// <summary>
         /// Area type
         /// </summary>
         public AreaType Area { get; }
+
+        public AreaType AreaType => Area;
         /// <summary>
         /// Start addresses of memory areas
         /// </summary>
         public UInt32 Address { get; }
+
+        public uint StartAddress => Address;
         /// <summary>
         /// Size of memory area (in bytes)
         /// </summary>
@@ -57,6 +61,13 @@ namespace Elmerex.FlashProgrammer.Type
 
         public string Name { get; internal set; } = "";
 
+        public string DisplayName => Name;
+
+        /// <summary>
+        /// Checksum unit size (in bytes) the device reports for this area.
+        /// </summary>
+        internal int SumUnitSize { get; }
+
         internal MemoryAreaInfo(RFP_MemoryAreaInfo nativeData)
         {
             Area = (AreaType)nativeData.area;
@@ -65,6 +76,7 @@ namespace Elmerex.FlashProgrammer.Type
             Size = (int)nativeData.size;
             WriteUnitSize = (int)nativeData.write_unitsize;
             EraseUnitSize = (int)nativeData.erase_unitsize;
+            SumUnitSize = (int)nativeData.sum_unitsize;
             Attribute = (MemoryAttributeTypes)nativeData.attribute;
         }
     }

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elmerex.FlashProgrammer.Common;
-using Elmerex.FlashProgrammer.Type;
+using CaltaTor.FlashProgrammer;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     /// <summary>
     /// Describes the device's memory areas and derives each area's display name and check
@@ -158,7 +157,11 @@ namespace Elmerex.FlashProgrammer.Type
                 case AreaType.UserBoot1: return hasBootArea ? "User Boot Area 1" : "User Boot Area";
                 case AreaType.UserBoot2: return hasBootArea ? "User Boot Area 2" : "User Boot Area";
                 case AreaType.ExtraData1: return "Extended Data Area";
-                case AreaType.Config: return hasBootArea ? "Config Setting" : "Config Area";
+                case AreaType.Config1:
+                case AreaType.Config2:
+                case AreaType.Config3:
+                case AreaType.Config4: return hasBootArea ? "Config Setting" : "Config Area";
+                case AreaType.ExternalFlash1: return "External Flash";
                 case AreaType.Security: return "Security Setting";
                 case AreaType.BlockProtection1: return "Block Protection 1";
                 case AreaType.BlockProtection2: return "Block Protection 2";
@@ -247,9 +250,8 @@ namespace Elmerex.FlashProgrammer.Type
                     if (areaInfo.Area.IsConfigArea()) return 256;
                     return 32768;
                 default:
-                    // A protocol without a case here makes the MemoryInfo constructor throw, so
-                    // new protocols need an entry.
-                    throw new ArgumentOutOfRangeException();
+                    // Any other protocol uses the unit the device reports for the area.
+                    return areaInfo.SumUnitSize;
             }
         }
     }

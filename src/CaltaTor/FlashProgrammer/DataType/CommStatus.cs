@@ -1,7 +1,7 @@
-using Elmerex.FlashProgrammer.Native.NativeType;
+using static CaltaTor.FlashProgrammer.Native.NativeType;
 using System;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     /// <summary>
     /// Version values are raw uints. UIntToVersionString turns them into text.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     /// <summary>
     /// Device capabilities. Most setters are internal, so only this library fills them in.
@@ -24,6 +24,21 @@ namespace Elmerex.FlashProgrammer.Type
         public string DeviceID { get; internal set; } = "";
 
         public string DeviceCode { get; internal set; } = "";
+
+        /// <summary>
+        /// External flash device name, size text, manufacturer ID, type and density; empty when
+        /// the device reports none.
+        /// </summary>
+        public string ExtFlashName { get; internal set; } = "";
+        public string ExtFlashSize { get; internal set; } = "";
+        public string ExtFlashManufacturerID { get; internal set; } = "";
+        public string ExtFlashDeviceType { get; internal set; } = "";
+        public string ExtFlashDeviceDensity { get; internal set; } = "";
+
+        /// <summary>
+        /// True when the device reports an external flash name or size.
+        /// </summary>
+        public bool HasExternalFlashDevice => !ExtFlashName.IsNullOrWhiteSpace() || !ExtFlashSize.IsNullOrWhiteSpace();
         /// <summary>
         /// These start as empty lists, so callers never see null before the values are set.
         /// </summary>
@@ -74,6 +89,23 @@ namespace Elmerex.FlashProgrammer.Type
         public int OptionByteExSize { get; internal set; }
 
         public bool HasTrustZone { get; internal set; }
+
+        /// <summary>
+        /// TrustZone type 1 is the RA6TZ protocol (SecKey, NonSecKey, RmaKey).
+        /// </summary>
+        public bool HasTrustZoneType1 => HasTrustZone && Protocol == ProtocolType.RA6TZ;
+
+        /// <summary>
+        /// TrustZone type 2 is the later RA protocols (AL1/AL2 keys, OEM root keys).
+        /// </summary>
+        public bool HasTrustZoneType2 => HasTrustZone && Protocol is ProtocolType.RA8_A or ProtocolType.RA6E2 or ProtocolType.RA8_B or ProtocolType.RA4L1 or ProtocolType.RA2L2;
+
+        /// <summary>
+        /// RA8x2 devices speak the RA8_B protocol.
+        /// </summary>
+        public bool IsRA8x2 => Protocol == ProtocolType.RA8_B;
+
+        public AuthenticationLevelType AuthenticationLevel { get; internal set; }
         /// <summary>
         /// True when at least one checksum type is listed.
         /// </summary>
@@ -83,6 +115,10 @@ namespace Elmerex.FlashProgrammer.Type
         public bool HasAccessWindow { get; internal set; }
         public bool HasAccessWindowFlags { get; internal set; }
         public bool HasTrustedMemory { get; internal set; }
+        public bool HasGenericAccessWindowProtection { get; internal set; }
+        public bool HasSvr { get; internal set; }
+        public bool SupportHeader { get; internal set; }
+        public bool SupportExternalMemory { get; internal set; }
         /// <summary>
         /// Derived from Protocol, not stored, so it follows any change of Protocol.
         /// </summary>

@@ -1,9 +1,8 @@
-using Elmerex.FlashProgrammer.Type;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     /// <summary>
     /// Splits ranges into parallel start and end arrays, with index i of each belonging to the same

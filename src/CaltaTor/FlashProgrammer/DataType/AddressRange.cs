@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     /// <summary>
     /// Inclusive range. This is a mutable struct, so Align changes only the copy it is called on.

@@ -1,8 +1,8 @@
-using Elmerex.FlashProgrammer.Native.NativeType;
+using static CaltaTor.FlashProgrammer.Native.NativeType;
 using System;
 using System.Linq;
 
-namespace Elmerex.FlashProgrammer.Type
+namespace CaltaTor.FlashProgrammer.DataType
 {
     public class ClockInfo
     {
