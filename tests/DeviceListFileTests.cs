@@ -20,7 +20,7 @@ namespace CaltaTor.FlashProgrammer.Tests
         /// <summary>
         /// Writes a device list whose checksum is the CRC-32 of the header text XOR that of the devices text.
         /// </summary>
-        string WriteDeviceList(string date = "2026-12-01", bool goodChecksum = true)
+        internal string WriteDeviceList(string date = "2026-12-01", bool goodChecksum = true)
         {
             var header = new XElement("Header", new XElement("FormatVersion", "V1.00"), new XElement("Version", "RFP"),
                 new XElement("Revision", "3"), new XElement("Date", date), new XElement("Build", "7"));

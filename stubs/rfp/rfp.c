@@ -1,0 +1,833 @@
+/*
+ * Stand-in for the native flash-programming engine "RFP".
+ *
+ * The real engine and the programming tools and devices it drives can't be had here. This small
+ * C library, built into libRFP.so, lets the library's own code run unchanged through its P/Invoke
+ * layer (src/CaltaTor/FlashProgrammer/Native/RFPWrapper.cs). It was written from the library's
+ * callers: program-file buffers, S-record and Intel HEX files, its own plain encrypted container
+ * and key files, and a simulated tool and device. It is not the real engine.
+ *
+ * Every status is an ApiErrorCode value; the last status is kept per thread, state per handle.
+ */
+#include <ctype.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+
+typedef uint32_t u32;
+typedef uint8_t u8;
+
+/* ApiErrorCode values used here. */
+enum {
+    E_SUCCESS = 0,
+    E_OUT_OF_MEMORY = 0xEF000001u,
+    E_INVALID_ARG = 0xE2000001u,
+    E_INVALID_HANDLE = 0xE2000002u,
+    E_INVALID_SIZE = 0xE2000004u,
+    E_FILE_NOT_FOUND = 0xE3000002u,
+    E_CANNOT_OPEN = 0xE3000004u,
+    E_FILE_ALREADY_EXISTS = 0xE3000005u,
+    E_CANNOT_SAVE = 0xE3000006u,
+    E_UNSUPPORTED_FILE = 0xE3000007u,
+    E_BAD_FILE = 0xE3000008u,
+    E_INVALID_PASSWORD = 0xE3000009u,
+    E_NO_DATA = 0xE3000108u,
+};
+
+/* FileType values. */
+enum { FT_SRECORD = 1, FT_INTELHEX = 2, FT_RPE = 40, FT_RPE_IMAGE = 41, FT_RPE_SECURE = 42, FT_KEY = 50 };
+
+#define FLAG_OVERWRITE 0x00000200u
+#define FLAG_ENCRYPT 0x00100000u
+#define CONTAINER_MAGIC "RFPSTUB-CONTAINER"
+#define SECURE_PASSWORD_MAX 32
+
+static __thread u32 g_last_error;
+
+static u32 status(u32 code)
+{
+    g_last_error = code;
+    return code;
+}
+
+/* ---------------------------------------------------------------- errors and version */
+
+static const struct { u32 code; const char *text; } g_messages[] = {
+    { E_SUCCESS, "Success." },
+    { E_OUT_OF_MEMORY, "Out of memory." },
+    { E_INVALID_ARG, "Invalid argument." },
+    { E_INVALID_HANDLE, "Invalid handle." },
+    { E_INVALID_SIZE, "Invalid size." },
+    { E_FILE_NOT_FOUND, "File not found." },
+    { E_CANNOT_OPEN, "Cannot open the file." },
+    { E_FILE_ALREADY_EXISTS, "The file already exists." },
+    { E_CANNOT_SAVE, "Cannot save the file." },
+    { E_UNSUPPORTED_FILE, "Unsupported file." },
+    { E_BAD_FILE, "The file is broken." },
+    { E_INVALID_PASSWORD, "Invalid password." },
+    { E_NO_DATA, "No data." },
+};
+
+u32 RFP_GetVersion(void) { return 0x10300001u; }
+
+u32 RFP_GetBuildType(void) { return 0; }
+
+u32 RFP_GetLastError(void) { return g_last_error; }
+
+u32 RFP_GetLastErrorString(u32 lang, char *buffer, u32 capacity)
+{
+    (void)lang; /* Japanese falls back to English. */
+    const char *text = "Error.";
+    for (size_t i = 0; i < sizeof g_messages / sizeof g_messages[0]; i++)
+        if (g_messages[i].code == g_last_error) text = g_messages[i].text;
+    if (buffer && capacity) snprintf(buffer, capacity, "%s", text);
+    return E_SUCCESS;
+}
+
+/* ---------------------------------------------------------------- sparse memory */
+
+#define PAGE_BITS 12
+#define PAGE_SIZE (1u << PAGE_BITS)
+
+typedef struct {
+    u32 base;
+    u8 data[PAGE_SIZE];
+    u8 present[PAGE_SIZE / 8];
+} Page;
+
+typedef struct {
+    Page **pages; /* sorted by base */
+    size_t count;
+} Memory;
+
+static Page *page_find(const Memory *m, u32 base)
+{
+    size_t lo = 0, hi = m->count;
+    while (lo < hi) {
+        size_t mid = (lo + hi) / 2;
+        if (m->pages[mid]->base == base) return m->pages[mid];
+        if (m->pages[mid]->base < base) lo = mid + 1; else hi = mid;
+    }
+    return NULL;
+}
+
+static Page *page_get(Memory *m, u32 base)
+{
+    Page *p = page_find(m, base);
+    if (p) return p;
+    p = calloc(1, sizeof *p);
+    Page **grown = realloc(m->pages, (m->count + 1) * sizeof *grown);
+    if (!p || !grown) { free(p); if (grown) m->pages = grown; return NULL; }
+    m->pages = grown;
+    p->base = base;
+    memset(p->data, 0xFF, PAGE_SIZE);
+    size_t at = 0;
+    while (at < m->count && m->pages[at]->base < base) at++;
+    memmove(m->pages + at + 1, m->pages + at, (m->count - at) * sizeof *m->pages);
+    m->pages[at] = p;
+    m->count++;
+    return p;
+}
+
+static int mem_set(Memory *m, u32 address, u8 value)
+{
+    Page *p = page_get(m, address & ~(PAGE_SIZE - 1));
+    if (!p) return 0;
+    u32 i = address & (PAGE_SIZE - 1);
+    p->data[i] = value;
+    p->present[i / 8] |= (u8)(1u << (i % 8));
+    return 1;
+}
+
+/* Returns 1 and the byte when the address holds data. */
+static int mem_get(const Memory *m, u32 address, u8 *value)
+{
+    const Page *p = page_find(m, address & ~(PAGE_SIZE - 1));
+    u32 i = address & (PAGE_SIZE - 1);
+    if (!p || !(p->present[i / 8] & (1u << (i % 8)))) { *value = 0xFF; return 0; }
+    *value = p->data[i];
+    return 1;
+}
+
+static void mem_clear(Memory *m)
+{
+    for (size_t i = 0; i < m->count; i++) free(m->pages[i]);
+    free(m->pages);
+    m->pages = NULL;
+    m->count = 0;
+}
+
+/* Calls visit for each run of present bytes, at most max bytes a run, in address order. */
+static int mem_runs(const Memory *m, u32 max, int (*visit)(void *, u32, const u8 *, u32), void *ctx)
+{
+    u8 run[256];
+    u32 start = 0, len = 0;
+    for (size_t pi = 0; pi < m->count; pi++) {
+        const Page *p = m->pages[pi];
+        for (u32 i = 0; i < PAGE_SIZE; i++) {
+            int here = p->present[i / 8] & (1u << (i % 8));
+            u32 address = p->base + i;
+            if (len && (!here || address != start + len || len == max)) {
+                if (!visit(ctx, start, run, len)) return 0;
+                len = 0;
+            }
+            if (here) {
+                if (!len) start = address;
+                run[len++] = p->data[i];
+            }
+        }
+    }
+    return len ? visit(ctx, start, run, len) : 1;
+}
+
+/* ---------------------------------------------------------------- buffers */
+
+typedef struct Option {
+    u32 type;
+    u32 size;
+    u8 *data;
+    struct Option *next;
+} Option;
+
+typedef struct {
+    Memory memory;
+    Option *options;
+    char password[256];
+    int secure_size;
+    u8 secure1[SECURE_PASSWORD_MAX], secure2[SECURE_PASSWORD_MAX];
+} Hex;
+
+void *RFPHex_Create(void)
+{
+    Hex *h = calloc(1, sizeof *h);
+    status(h ? E_SUCCESS : E_OUT_OF_MEMORY);
+    return h;
+}
+
+static void options_clear(Option **list)
+{
+    while (*list) {
+        Option *next = (*list)->next;
+        free((*list)->data);
+        free(*list);
+        *list = next;
+    }
+}
+
+void RFPHex_Delete(void *handle)
+{
+    Hex *h = handle;
+    if (!h) return;
+    mem_clear(&h->memory);
+    options_clear(&h->options);
+    free(h);
+}
+
+static Option *option_find(Option *list, u32 type)
+{
+    for (; list; list = list->next)
+        if (list->type == type) return list;
+    return NULL;
+}
+
+static u32 option_set(Option **list, u32 type, u32 size, const u8 *data)
+{
+    Option *o = option_find(*list, type);
+    u8 *copy = malloc(size ? size : 1);
+    if (!copy) return E_OUT_OF_MEMORY;
+    memcpy(copy, data, size);
+    if (!o) {
+        o = calloc(1, sizeof *o);
+        if (!o) { free(copy); return E_OUT_OF_MEMORY; }
+        o->type = type;
+        o->next = *list;
+        *list = o;
+    }
+    free(o->data);
+    o->data = copy;
+    o->size = size;
+    return E_SUCCESS;
+}
+
+u32 RFPHex_SetPassword(void *handle, const char *password, u32 unused)
+{
+    Hex *h = handle;
+    (void)unused;
+    if (!h) return status(E_INVALID_HANDLE);
+    snprintf(h->password, sizeof h->password, "%s", password ? password : "");
+    return status(E_SUCCESS);
+}
+
+u32 RFPHex_SetSecureLoaderPassword(void *handle, int size, const u8 *first, const u8 *second)
+{
+    Hex *h = handle;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (size <= 0 || size > SECURE_PASSWORD_MAX || !first || !second) return status(E_INVALID_SIZE);
+    h->secure_size = size;
+    memcpy(h->secure1, first, (size_t)size);
+    memcpy(h->secure2, second, (size_t)size);
+    return status(E_SUCCESS);
+}
+
+u32 RFPHex_SetData(void *handle, u32 address, u32 size, const u8 *data, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (size && !data) return status(E_INVALID_ARG);
+    for (u32 i = 0; i < size; i++)
+        if (!mem_set(&h->memory, address + i, data[i])) return status(E_OUT_OF_MEMORY);
+    return status(E_SUCCESS);
+}
+
+u32 RFPHex_GetData(void *handle, u32 address, u32 size, u8 *data, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (size && !data) return status(E_INVALID_ARG);
+    for (u32 i = 0; i < size; i++) mem_get(&h->memory, address + i, &data[i]);
+    return status(E_SUCCESS);
+}
+
+u32 RFPHex_SetOption(void *handle, u32 type, u32 size, const u8 *data)
+{
+    Hex *h = handle;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (size && !data) return status(E_INVALID_ARG);
+    return status(option_set(&h->options, type, size, data));
+}
+
+u32 RFPHex_GetOption(void *handle, u32 type, u32 size, u8 *data)
+{
+    Hex *h = handle;
+    if (!h) return status(E_INVALID_HANDLE);
+    Option *o = option_find(h->options, type);
+    if (!o) return status(E_NO_DATA);
+    if (size < o->size || !data) return status(E_INVALID_SIZE);
+    memcpy(data, o->data, o->size);
+    return status(E_SUCCESS);
+}
+
+u32 RFPHex_GetOptionSize(void *handle, u32 type)
+{
+    Hex *h = handle;
+    if (!h) { status(E_INVALID_HANDLE); return 0; }
+    Option *o = option_find(h->options, type);
+    status(E_SUCCESS);
+    return o ? o->size : 0;
+}
+
+/* ---------------------------------------------------------------- files */
+
+typedef struct { char *text; size_t size; } Text;
+
+/* Reads a whole file; 0 or a status. */
+static u32 read_file(const char *path, Text *out)
+{
+    if (!path) return E_INVALID_ARG;
+    FILE *f = fopen(path, "rb");
+    if (!f) return E_FILE_NOT_FOUND;
+    size_t cap = 4096, n = 0, got;
+    char *buf = malloc(cap + 1);
+    while (buf && (got = fread(buf + n, 1, cap - n, f)) > 0) {
+        n += got;
+        if (n == cap) {
+            char *grown = realloc(buf, (cap *= 2) + 1);
+            if (!grown) { free(buf); buf = NULL; }
+            buf = grown;
+        }
+    }
+    fclose(f);
+    if (!buf) return E_OUT_OF_MEMORY;
+    buf[n] = 0;
+    out->text = buf;
+    out->size = n;
+    return E_SUCCESS;
+}
+
+static int file_exists(const char *path)
+{
+    FILE *f = fopen(path, "rb");
+    if (f) fclose(f);
+    return f != NULL;
+}
+
+static int hex_value(int c)
+{
+    if (c >= '0' && c <= '9') return c - '0';
+    c = toupper(c);
+    return c >= 'A' && c <= 'F' ? c - 'A' + 10 : -1;
+}
+
+/* Reads count bytes of hex digits from s; returns 0 on a bad digit. */
+static int hex_bytes(const char *s, size_t count, u8 *out)
+{
+    for (size_t i = 0; i < count; i++) {
+        int hi = hex_value((unsigned char)s[2 * i]), lo = hi < 0 ? -1 : hex_value((unsigned char)s[2 * i + 1]);
+        if (lo < 0) return 0;
+        out[i] = (u8)(hi << 4 | lo);
+    }
+    return 1;
+}
+
+/* Splits text into lines in place; returns the next line or NULL. */
+static char *next_line(char **cursor)
+{
+    char *line = *cursor;
+    if (!line || !*line) return NULL;
+    char *end = strpbrk(line, "\r\n");
+    if (end) {
+        *end++ = 0;
+        while (*end == '\r' || *end == '\n') end++;
+    }
+    *cursor = end;
+    return line;
+}
+
+static u32 parse_srecord(char *text, u32 offset, Memory *m)
+{
+    char *cursor = text, *line;
+    while ((line = next_line(&cursor))) {
+        while (isspace((unsigned char)*line)) line++;
+        if (!*line) continue;
+        if (line[0] != 'S' || !isdigit((unsigned char)line[1])) return E_BAD_FILE;
+        u8 count, record[256];
+        size_t digits = strlen(line + 2);
+        if (!hex_bytes(line + 2, 1, &count) || digits < 2 + 2u * count || !hex_bytes(line + 4, count, record))
+            return E_BAD_FILE;
+        u8 sum = count;
+        for (u8 i = 0; i < count; i++) sum += record[i];
+        if (sum != 0xFF || count < 1) return E_BAD_FILE;
+        int kind = line[1] - '0', alen = kind == 1 ? 2 : kind == 2 ? 3 : kind == 3 ? 4 : 0;
+        if (!alen) continue; /* header, count and start records */
+        if (count < alen + 1) return E_BAD_FILE;
+        u32 address = 0;
+        for (int i = 0; i < alen; i++) address = address << 8 | record[i];
+        for (int i = alen; i < count - 1; i++)
+            if (!mem_set(m, address + offset + (u32)(i - alen), record[i])) return E_OUT_OF_MEMORY;
+    }
+    return E_SUCCESS;
+}
+
+static u32 parse_intelhex(char *text, u32 offset, Memory *m)
+{
+    char *cursor = text, *line;
+    u32 upper = 0;
+    while ((line = next_line(&cursor))) {
+        while (isspace((unsigned char)*line)) line++;
+        if (!*line) continue;
+        u8 record[260];
+        if (line[0] != ':' || !hex_bytes(line + 1, 1, record) || strlen(line + 1) < 2 * (5u + record[0])
+            || !hex_bytes(line + 1, 5u + record[0], record))
+            return E_BAD_FILE;
+        u8 count = record[0], sum = 0;
+        for (int i = 0; i < 5 + count; i++) sum += record[i];
+        if (sum != 0) return E_BAD_FILE;
+        u32 address = (u32)record[1] << 8 | record[2];
+        switch (record[3]) {
+        case 0:
+            for (u8 i = 0; i < count; i++)
+                if (!mem_set(m, upper + address + offset + i, record[4 + i])) return E_OUT_OF_MEMORY;
+            break;
+        case 1: return E_SUCCESS;
+        case 2: if (count != 2) return E_BAD_FILE; upper = ((u32)record[4] << 8 | record[5]) << 4; break;
+        case 4: if (count != 2) return E_BAD_FILE; upper = ((u32)record[4] << 8 | record[5]) << 16; break;
+        case 3: case 5: break;
+        default: return E_BAD_FILE;
+        }
+    }
+    return E_SUCCESS;
+}
+
+/* ---- writing program files */
+
+typedef struct { FILE *f; u32 upper; } Writer;
+
+static void write_record(FILE *f, const char *prefix, const u8 *bytes, size_t n, u8 sum)
+{
+    fputs(prefix, f);
+    for (size_t i = 0; i < n; i++) fprintf(f, "%02X", bytes[i]);
+    fprintf(f, "%02X\n", sum);
+}
+
+static int srec_visit(void *ctx, u32 address, const u8 *data, u32 len)
+{
+    Writer *w = ctx;
+    u8 record[1 + 4 + 256];
+    record[0] = (u8)(len + 5);
+    for (int i = 0; i < 4; i++) record[1 + i] = (u8)(address >> (24 - 8 * i));
+    memcpy(record + 5, data, len);
+    u8 sum = 0;
+    for (u32 i = 0; i < len + 5; i++) sum += record[i];
+    write_record(w->f, "S3", record, len + 5, (u8)~sum);
+    return 1;
+}
+
+static int ihex_visit(void *ctx, u32 address, const u8 *data, u32 len)
+{
+    Writer *w = ctx;
+    /* A run never crosses a 64 KiB boundary: the caller's runs are cut at 16 bytes and aligned. */
+    if ((address >> 16) != w->upper) {
+        w->upper = address >> 16;
+        u8 ext[6] = { 2, 0, 0, 4, (u8)(w->upper >> 8), (u8)w->upper };
+        u8 sum = 0;
+        for (int i = 0; i < 6; i++) sum += ext[i];
+        write_record(w->f, ":", ext, 6, (u8)-sum);
+    }
+    u8 record[4 + 256] = { (u8)len, (u8)(address >> 8), (u8)address, 0 };
+    memcpy(record + 4, data, len);
+    u8 sum = 0;
+    for (u32 i = 0; i < len + 4; i++) sum += record[i];
+    write_record(w->f, ":", record, len + 4, (u8)-sum);
+    return 1;
+}
+
+static int aligned_visit(void *ctx, u32 address, const u8 *data, u32 len)
+{
+    /* Cuts runs at 16-byte boundaries so Intel HEX records never wrap a segment. */
+    while (len) {
+        u32 n = 16 - (address & 15);
+        if (n > len) n = len;
+        if (!ihex_visit(ctx, address, data, n)) return 0;
+        address += n; data += n; len -= n;
+    }
+    return 1;
+}
+
+static void write_program(FILE *f, const Memory *m, int type)
+{
+    Writer w = { f, 0xFFFFFFFFu };
+    if (type == FT_INTELHEX) {
+        mem_runs(m, 16, aligned_visit, &w);
+        fputs(":00000001FF\n", f);
+    } else {
+        fputs("S0030000FC\n", f);
+        mem_runs(m, 16, srec_visit, &w);
+        fputs("S70500000000FA\n", f);
+    }
+}
+
+/* ---- the stand-in's own container: a header line, then the program text XORed with the
+ * password and written as hex digits. */
+
+static u32 crc32_of(const u8 *data, size_t n)
+{
+    u32 crc = 0xFFFFFFFFu;
+    for (size_t i = 0; i < n; i++) {
+        crc ^= data[i];
+        for (int k = 0; k < 8; k++) crc = crc >> 1 ^ (0xEDB88320u & (0u - (crc & 1)));
+    }
+    return ~crc;
+}
+
+static u32 write_container(const char *path, int type, const char *password, const char *program, size_t n)
+{
+    FILE *f = fopen(path, "wb");
+    if (!f) return E_CANNOT_SAVE;
+    size_t plen = strlen(password);
+    fprintf(f, "%s %d %08X\n", CONTAINER_MAGIC, type, crc32_of((const u8 *)password, plen));
+    for (size_t i = 0; i < n; i++) {
+        fprintf(f, "%02X", (u8)program[i] ^ (plen ? (u8)password[i % plen] : 0));
+        if (i % 32 == 31) fputc('\n', f);
+    }
+    fputc('\n', f);
+    return fclose(f) == 0 ? E_SUCCESS : E_CANNOT_SAVE;
+}
+
+static int container_type(const char *text)
+{
+    int type;
+    size_t len = strlen(CONTAINER_MAGIC);
+    if (strncmp(text, CONTAINER_MAGIC, len) || sscanf(text + len, "%d", &type) != 1) return 0;
+    return type;
+}
+
+/* Opens a container with the password; the plain program text replaces the file's text. */
+static u32 open_container(Text *t, const char *password)
+{
+    unsigned type, check;
+    char *body = strchr(t->text, '\n');
+    if (!body || sscanf(t->text + strlen(CONTAINER_MAGIC), "%u %x", &type, &check) != 2) return E_BAD_FILE;
+    size_t plen = strlen(password);
+    if (crc32_of((const u8 *)password, plen) != check) return E_INVALID_PASSWORD;
+    char *plain = malloc(t->size + 1);
+    if (!plain) return E_OUT_OF_MEMORY;
+    size_t n = 0;
+    for (char *s = body; *s; ) {
+        if (isspace((unsigned char)*s)) { s++; continue; }
+        u8 b;
+        if (!hex_bytes(s, 1, &b)) { free(plain); return E_BAD_FILE; }
+        plain[n] = (char)(b ^ (plen ? (u8)password[n % plen] : 0));
+        n++;
+        s += 2;
+    }
+    plain[n] = 0;
+    free(t->text);
+    t->text = plain;
+    t->size = n;
+    return E_SUCCESS;
+}
+
+/* Parses a program file (S-record, Intel HEX or container) into memory. */
+static u32 load_program(const char *path, const char *password, u32 offset, Memory *m)
+{
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return r;
+    if (container_type(t.text)) r = open_container(&t, password);
+    if (!r) {
+        char *s = t.text;
+        while (isspace((unsigned char)*s)) s++;
+        r = *s == 'S' ? parse_srecord(s, offset, m) : *s == ':' ? parse_intelhex(s, offset, m) : E_BAD_FILE;
+    }
+    free(t.text);
+    return r;
+}
+
+static u32 load_into(Hex *h, const char *path, u32 offset)
+{
+    Memory loaded = { 0 };
+    u32 r = load_program(path, h->password, offset, &loaded);
+    /* Only a file read whole changes the buffer. */
+    for (size_t i = 0; !r && i < loaded.count; i++)
+        for (u32 k = 0; k < PAGE_SIZE; k++) {
+            u8 value;
+            if (mem_get(&loaded, loaded.pages[i]->base + k, &value) && !mem_set(&h->memory, loaded.pages[i]->base + k, value))
+                r = E_OUT_OF_MEMORY;
+        }
+    mem_clear(&loaded);
+    return r;
+}
+
+u32 RFPHex_LoadFileOffset(void *handle, const char *path, u32 offset, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    return status(load_into(h, path, offset));
+}
+
+u32 RFPHex_LoadBinary(void *handle, u32 address, const char *path, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return status(r);
+    for (size_t i = 0; !r && i < t.size; i++)
+        if (!mem_set(&h->memory, address + (u32)i, (u8)t.text[i])) r = E_OUT_OF_MEMORY;
+    free(t.text);
+    return status(r);
+}
+
+/* A key file is hex digits, white space between them allowed. */
+static u32 read_key(const char *path, u8 **bytes, u32 *size)
+{
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return r;
+    u8 *out = malloc(t.size / 2 + 1);
+    u32 n = 0;
+    for (char *s = t.text; out && *s; ) {
+        if (isspace((unsigned char)*s)) { s++; continue; }
+        if (!hex_bytes(s, 1, &out[n])) { r = E_BAD_FILE; break; }
+        n++;
+        s += 2;
+    }
+    free(t.text);
+    if (!out) return E_OUT_OF_MEMORY;
+    if (!r && n == 0) r = E_BAD_FILE;
+    if (r) { free(out); return r; }
+    *bytes = out;
+    *size = n;
+    return E_SUCCESS;
+}
+
+u32 RFPHex_LoadKey(void *handle, u32 type, const char *path, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    u8 *key;
+    u32 size, r = read_key(path, &key, &size);
+    if (r) return status(r);
+    r = option_set(&h->options, type, size, key);
+    free(key);
+    return status(r);
+}
+
+u32 RFPHex_LoadUserKey(void *handle, u32 number, const char *path, u32 flags)
+{
+    Hex *h = handle;
+    (void)flags;
+    if (!h) return status(E_INVALID_HANDLE);
+    u8 *key;
+    u32 size, r = read_key(path, &key, &size);
+    if (r) return status(r);
+    for (u32 i = 0; i < size; i++)
+        if (!mem_set(&h->memory, number + i, key[i])) r = E_OUT_OF_MEMORY;
+    free(key);
+    return status(r);
+}
+
+/* Writes the program text of m into a string. */
+static char *program_text(const Memory *m, int type, size_t *n)
+{
+    char *text = NULL;
+    FILE *f = open_memstream(&text, n);
+    if (!f) return NULL;
+    write_program(f, m, type);
+    fclose(f);
+    return text;
+}
+
+static int is_container_type(u32 type) { return type == FT_RPE || type == FT_RPE_IMAGE || type == FT_RPE_SECURE; }
+
+u32 RFPHex_SaveFile(void *handle, const char *path, u32 type, u32 flags)
+{
+    Hex *h = handle;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (!path) return status(E_INVALID_ARG);
+    int container = is_container_type(type) || (flags & FLAG_ENCRYPT);
+    if (!container && type != FT_SRECORD && type != FT_INTELHEX) return status(E_UNSUPPORTED_FILE);
+    if (!(flags & FLAG_OVERWRITE) && file_exists(path)) return status(E_FILE_ALREADY_EXISTS);
+    if (container) {
+        size_t n;
+        char *text = program_text(&h->memory, FT_SRECORD, &n);
+        if (!text) return status(E_OUT_OF_MEMORY);
+        u32 r = write_container(path, is_container_type(type) ? (int)type : FT_RPE, h->password, text, n);
+        free(text);
+        return status(r);
+    }
+    FILE *f = fopen(path, "wb");
+    if (!f) return status(E_CANNOT_SAVE);
+    write_program(f, &h->memory, (int)type);
+    return status(fclose(f) == 0 ? E_SUCCESS : E_CANNOT_SAVE);
+}
+
+u32 RFPHex_SaveBinary(void *handle, const char *path, u32 address, u32 size, u32 flags)
+{
+    Hex *h = handle;
+    if (!h) return status(E_INVALID_HANDLE);
+    if (!path) return status(E_INVALID_ARG);
+    if (!(flags & FLAG_OVERWRITE) && file_exists(path)) return status(E_FILE_ALREADY_EXISTS);
+    FILE *f = fopen(path, "wb");
+    if (!f) return status(E_CANNOT_SAVE);
+    for (u32 i = 0; i < size; i++) {
+        u8 value;
+        mem_get(&h->memory, address + i, &value);
+        fputc(value, f);
+    }
+    return status(fclose(f) == 0 ? E_SUCCESS : E_CANNOT_SAVE);
+}
+
+u32 RFPHex_CheckFileType(const char *path, u32 *type)
+{
+    Text t;
+    u32 r = read_file(path, &t);
+    *type = 0;
+    if (r) return status(r);
+    char *s = t.text;
+    while (isspace((unsigned char)*s)) s++;
+    int container = container_type(s);
+    if (container) *type = (u32)container;
+    else if (s[0] == 'S' && isdigit((unsigned char)s[1])) *type = FT_SRECORD;
+    else if (s[0] == ':') *type = FT_INTELHEX;
+    else if (*s) {
+        *type = FT_KEY;
+        for (; *s; s++)
+            if (!isxdigit((unsigned char)*s) && !isspace((unsigned char)*s)) *type = 0;
+    }
+    free(t.text);
+    return status(*type ? E_SUCCESS : E_UNSUPPORTED_FILE);
+}
+
+u32 RFPHex_GetFileInfo(const char *path, u32 *size, u32 *crc)
+{
+    Text t;
+    u32 r = read_file(path, &t);
+    *size = *crc = 0;
+    if (r) return status(r);
+    *size = (u32)t.size;
+    *crc = crc32_of((const u8 *)t.text, t.size);
+    free(t.text);
+    return status(E_SUCCESS);
+}
+
+/* ---- the older version's file helpers */
+
+u32 RFPHex_Encrypt(const char *path, const char *output, const char *password, u32 flags)
+{
+    if (!output) return status(E_INVALID_ARG);
+    if (!(flags & FLAG_OVERWRITE) && file_exists(output)) return status(E_FILE_ALREADY_EXISTS);
+    Memory m = { 0 };
+    u32 r = load_program(path, "", 0, &m);
+    if (!r) {
+        size_t n;
+        char *text = program_text(&m, FT_SRECORD, &n);
+        r = text ? write_container(output, FT_RPE, password ? password : "", text, n) : E_OUT_OF_MEMORY;
+        free(text);
+    }
+    mem_clear(&m);
+    return status(r);
+}
+
+u32 RFPHex_Decrypt(const char *path, const char *output, const char *password, u32 flags)
+{
+    if (!output) return status(E_INVALID_ARG);
+    if (!(flags & FLAG_OVERWRITE) && file_exists(output)) return status(E_FILE_ALREADY_EXISTS);
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return status(r);
+    r = container_type(t.text) ? open_container(&t, password ? password : "") : E_UNSUPPORTED_FILE;
+    if (!r) {
+        FILE *f = fopen(output, "wb");
+        r = f && fwrite(t.text, 1, t.size, f) == t.size ? E_SUCCESS : E_CANNOT_SAVE;
+        if (f && fclose(f)) r = E_CANNOT_SAVE;
+    }
+    free(t.text);
+    return status(r);
+}
+
+static char *trim(char *s)
+{
+    while (isspace((unsigned char)*s)) s++;
+    char *end = s + strlen(s);
+    while (end > s && isspace((unsigned char)end[-1])) *--end = 0;
+    return s;
+}
+
+u32 RFP_ReadProfileString(const char *path, const char *section, const char *key, char *buffer, u32 capacity)
+{
+    if (!section || !key || !buffer || !capacity) return status(E_INVALID_ARG);
+    buffer[0] = 0;
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return status(r);
+    char *cursor = t.text, *line;
+    int in_section = 0;
+    r = E_NO_DATA;
+    while (r && (line = next_line(&cursor))) {
+        line = trim(line);
+        if (*line == '[') {
+            char *close = strchr(line, ']');
+            if (close) *close = 0;
+            in_section = strcasecmp(trim(line + 1), section) == 0;
+        } else if (in_section && *line != ';' && *line != '#') {
+            char *eq = strchr(line, '=');
+            if (eq) {
+                *eq = 0;
+                if (strcasecmp(trim(line), key) == 0) {
+                    snprintf(buffer, capacity, "%s", trim(eq + 1));
+                    r = E_SUCCESS;
+                }
+            }
+        }
+    }
+    free(t.text);
+    return status(r);
+}
