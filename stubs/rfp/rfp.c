@@ -34,6 +34,15 @@ enum {
     E_BAD_FILE = 0xE3000008u,
     E_INVALID_PASSWORD = 0xE3000009u,
     E_NO_DATA = 0xE3000108u,
+    E_BAD_BAUDRATE = 0xE2000103u,
+    E_BAD_VOLTAGE = 0xE2000104u,
+    E_UNSUPPORTED_FUNCTION = 0xE2000105u,
+    E_ILLEGAL_CALL = 0xE2000106u,
+    E_UNSUPPORTED_DEVICE = 0xE3000106u,
+    E_COMM_NOT_FOUND = 0xE3000201u,
+    E_COMM_ALREADY_USED = 0xE3000202u,
+    E_DEV_OSC_CLOCK = 0xE1000005u,
+    E_DEV_AUTHENTICATION = 0xE1000007u,
 };
 
 /* FileType values. */
@@ -68,6 +77,15 @@ static const struct { u32 code; const char *text; } g_messages[] = {
     { E_BAD_FILE, "The file is broken." },
     { E_INVALID_PASSWORD, "Invalid password." },
     { E_NO_DATA, "No data." },
+    { E_BAD_BAUDRATE, "The baud rate is not supported." },
+    { E_BAD_VOLTAGE, "The voltage is out of range." },
+    { E_UNSUPPORTED_FUNCTION, "The device does not support this function." },
+    { E_ILLEGAL_CALL, "Not connected to the device." },
+    { E_UNSUPPORTED_DEVICE, "Unsupported device." },
+    { E_COMM_NOT_FOUND, "The tool is not found." },
+    { E_COMM_ALREADY_USED, "The tool is already in use." },
+    { E_DEV_OSC_CLOCK, "The clock is out of range." },
+    { E_DEV_AUTHENTICATION, "ID authentication failed." },
 };
 
 u32 RFP_GetVersion(void) { return 0x10300001u; }
@@ -830,4 +848,394 @@ u32 RFP_ReadProfileString(const char *path, const char *section, const char *key
     }
     free(t.text);
     return status(r);
+}
+
+/* ---------------------------------------------------------------- the simulated tool and device */
+
+#pragma pack(push, 1)
+typedef struct { char name[64]; char desc[80]; u8 enable; u32 flag; } CommListInfo;
+typedef struct { char name[64]; u32 version_old; u32 version; uint16_t vcc; u32 reserved; } CommStatus;
+typedef struct { u32 area_type, target, addr_type, start, end; } InfoAreaData;
+typedef struct {
+    u8 setup_required;
+    u32 osc_min, osc_max, cpu_min, cpu_max, pclk_min, pclk_max;
+    u8 supportclk_num, supportclk[8], cpuratio_num;
+    uint16_t cpuratio[32];
+    u8 pclkratio_num;
+    uint16_t pclkratio[32];
+} ClockInfo;
+typedef struct { u8 setup_required; u32 cpu_clock, peri_clock; u8 baud_type; u32 baud_min, baud_max, baud_num, baud_default; } BaudrateInfo;
+typedef struct { u32 area, address, size, write_unit, erase_unit, sum_unit, read_unit, attribute; char name[64]; } MemoryAreaInfo;
+#pragma pack(pop)
+
+typedef u32 (*IProc)(void *, u32, u32, u32, void *);
+typedef u32 (*QProc)(void *, u32, u32, u32, void *, u32 *);
+typedef void (*DProc)(void *, u32, u32, void *);
+
+/* InformationEventType, EventProcessType, DeviceInfoType and DeviceStringType values. */
+enum { EV_BEGIN, EV_END, EV_PROGRESS, EV_AREA, EV_WARNING, EV_MESSAGE };
+enum { PID_CONNECT = 2, PID_SETUP = 3, PID_BLANKCHECK = 4, PID_ERASE = 5, PID_WRITE = 6, PID_READ = 8, PID_CHECKSUM = 9, PID_VERIFY = 10, PID_ERASECHIP = 11 };
+enum { DS_NAME = 100, DS_BOOT = 101, DS_CODE = 903, DS_ID = 904, DS_EXT_NAME = 910, DS_EXT_MAKER = 912, DS_EXT_TYPE = 913, DS_EXT_DENSITY = 914 };
+enum { SEC_ID = 1 };
+
+#define MAX_AREAS 8
+
+typedef struct {
+    u32 device_type, protocol;
+    const char *name, *boot_version, *code, *unique_id;
+    u32 info[16][2]; /* DeviceInfoType and value pairs, 0-terminated */
+    u32 osc_min, osc_max;
+    u32 bauds[4], baud_default;
+    u32 id_size; /* a device with an ID holds it from the start */
+    MemoryAreaInfo areas[MAX_AREAS];
+} DeviceDef;
+
+/* AreaType and ProtocolType values in the table. */
+#define CODE1 0x1u
+#define DATA1 0x10u
+#define CONFIG1 0x10000u
+
+static const DeviceDef g_devices[] = {
+    { 7, 44, "R7FA8SIM", "V2.01", "RA8-SIM", "0123456789ABCDEF0123456789ABCDEF",
+      { { 3, 0 }, { 7, 16 }, { 10, 1 }, { 11, 2 }, { 30, 1 }, { 31, 1 }, { 32, 1 }, { 50, 1 }, { 200, 2 } },
+      8000000, 48000000, { 115200, 1000000, 1500000 }, 115200, 0,
+      { { CODE1, 0x00000000, 0x20000, 128, 0x2000, 4, 1, 0, "Code Flash 1" },
+        { DATA1, 0x27000000, 0x2000, 4, 64, 4, 1, 0, "Data Flash 1" },
+        { CONFIG1, 0x0300A100, 0x100, 16, 0x100, 4, 1, 0, "Config Area" } } },
+    { 3, 4, "R5F10SIM", "V1.10", "RL78-SIM", "",
+      { { 10, 1 }, { 11, 4 }, { 14, 1 }, { 30, 1 }, { 31, 1 }, { 32, 1 } },
+      1000000, 20000000, { 115200, 250000, 500000, 1000000 }, 115200, 0,
+      { { CODE1, 0x00000000, 0x10000, 4, 0x400, 1, 1, 0, "Code Flash" },
+        { DATA1, 0x000F1000, 0x2000, 1, 0x400, 1, 1, 0, "Data Flash" } } },
+    { 2, 31, "R7F70SIM", "V3.00", "RH850-SIM", "00112233445566778899AABBCCDDEEFF",
+      { { 3, 32 }, { 4, 8 }, { 5, 32 }, { 6, 32 }, { 8, 32 }, { 10, 1 }, { 11, 2 }, { 30, 1 }, { 31, 1 }, { 32, 1 } },
+      8000000, 24000000, { 115200, 500000, 1000000, 2000000 }, 115200, 32,
+      { { CODE1, 0x00000000, 0x20000, 256, 0x2000, 1, 1, 0, "Code Flash 1" },
+        { DATA1, 0xFF200000, 0x8000, 4, 64, 1, 1, 0, "Data Flash 1" } } },
+};
+
+static const struct { u32 comm; const char *name, *desc; u8 enable; u32 version, version_old; } g_ports[] = {
+    { 1, "COM1", "Simulated serial port 1", 1, 0, 0 },
+    { 1, "COM2", "Simulated serial port 2 (in use)", 0, 0, 0 },
+    { 3, "USB-SIM-0001", "Simulated USB direct", 1, 0x01000000, 0x01000000 },
+    { 10, "E1-SIM-0001", "Simulated E1", 1, 0x02010000, 0x02010000 },
+    { 11, "E20-SIM-0001", "Simulated E20", 1, 0x02010000, 0x02010000 },
+    { 12, "E2-SIM-0001", "Simulated E2", 1, 0x03020001, 0x03020001 },
+    { 13, "E2L-SIM-0001", "Simulated E2 Lite", 1, 0x03020002, 0x03020001 },
+    { 100, "JLINK-SIM-0001", "Simulated J-Link", 1, 0x07000000, 0x07000000 },
+};
+
+typedef struct {
+    const DeviceDef *def;
+    size_t port;
+    IProc iproc;
+    QProc qproc;
+    DProc dproc;
+    int connected;
+    u32 voltage, io_value, io_mask, baudrate, clock;
+    u8 connect_id[64];
+    u32 connect_id_size;
+    u8 id[64]; /* the ID the device holds, id_size bytes */
+    MemoryAreaInfo areas[MAX_AREAS];
+    int area_count;
+    Memory memory; /* erased bytes read 0xFF */
+} Device;
+
+u32 RFP_GetCommList(u32 comm, u32 max, CommListInfo *info)
+{
+    u32 count = 0;
+    for (size_t i = 0; i < sizeof g_ports / sizeof g_ports[0]; i++) {
+        if (g_ports[i].comm != comm || count >= max) continue;
+        memset(&info[count], 0, sizeof info[count]);
+        snprintf(info[count].name, sizeof info[count].name, "%s", g_ports[i].name);
+        snprintf(info[count].desc, sizeof info[count].desc, "%s", g_ports[i].desc);
+        info[count].enable = g_ports[i].enable;
+        count++;
+    }
+    status(E_SUCCESS);
+    return count;
+}
+
+void *RFP_Open(u32 device_type, u32 comm, const char *name, u32 interface, u32 flags, IProc iproc, QProc qproc)
+{
+    (void)interface;
+    (void)flags;
+    size_t port = sizeof g_ports / sizeof g_ports[0];
+    for (size_t i = 0; i < port; i++)
+        if (g_ports[i].comm == comm && name && strcmp(g_ports[i].name, name) == 0) port = i;
+    if (port == sizeof g_ports / sizeof g_ports[0]) { status(E_COMM_NOT_FOUND); return NULL; }
+    if (!g_ports[port].enable) { status(E_COMM_ALREADY_USED); return NULL; }
+    const DeviceDef *def = NULL;
+    for (size_t i = 0; i < sizeof g_devices / sizeof g_devices[0]; i++)
+        if (g_devices[i].device_type == device_type) def = &g_devices[i];
+    if (!def) { status(E_UNSUPPORTED_DEVICE); return NULL; }
+    Device *d = calloc(1, sizeof *d);
+    if (!d) { status(E_OUT_OF_MEMORY); return NULL; }
+    d->def = def;
+    d->port = port;
+    d->iproc = iproc;
+    d->qproc = qproc;
+    d->baudrate = def->baud_default;
+    for (u32 i = 0; i < def->id_size; i++) d->id[i] = (u8)(0x10 + i);
+    for (int i = 0; i < MAX_AREAS && def->areas[i].size; i++) d->areas[d->area_count++] = def->areas[i];
+    status(E_SUCCESS);
+    return d;
+}
+
+u32 RFP_Close(void *handle, u32 type)
+{
+    Device *d = handle;
+    (void)type;
+    if (!d) return status(E_INVALID_HANDLE);
+    mem_clear(&d->memory);
+    free(d);
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetDrvConfig(void *handle, u32 type, DProc proc)
+{
+    Device *d = handle;
+    (void)type;
+    if (!d) return status(E_INVALID_HANDLE);
+    d->dproc = proc;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_GetCommStatus(void *handle, CommStatus *out)
+{
+    Device *d = handle;
+    if (!d || !out) return status(E_INVALID_HANDLE);
+    memset(out, 0, sizeof *out);
+    if (g_ports[d->port].comm == 1) snprintf(out->name, sizeof out->name, "Serial tool on %s", g_ports[d->port].name);
+    else snprintf(out->name, sizeof out->name, "%s", g_ports[d->port].name);
+    out->version = g_ports[d->port].version;
+    out->version_old = g_ports[d->port].version_old;
+    out->vcc = (uint16_t)d->voltage;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetPowerSupply(void *handle, uint16_t value)
+{
+    Device *d = handle;
+    if (!d) return status(E_INVALID_HANDLE);
+    /* 0 switches the supply off; otherwise 1.8 V to 5.5 V, in units of 10 mV. */
+    if (value != 0 && (value < 180 || value > 550)) return status(E_BAD_VOLTAGE);
+    d->voltage = value;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetIO(void *handle, u32 value, u32 mask)
+{
+    Device *d = handle;
+    if (!d) return status(E_INVALID_HANDLE);
+    d->io_value = value;
+    d->io_mask = mask;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetConnectInfo(void *handle, u32 type, u32 size, const u8 *data)
+{
+    Device *d = handle;
+    if (!d) return status(E_INVALID_HANDLE);
+    if (type != SEC_ID) return status(E_INVALID_ARG);
+    if (size > sizeof d->connect_id || (size && !data)) return status(E_INVALID_SIZE);
+    memcpy(d->connect_id, data, size);
+    d->connect_id_size = size;
+    return status(E_SUCCESS);
+}
+
+/* ---- events */
+
+static void event(Device *d, u32 type, u32 pid, u32 param, void *data)
+{
+    if (d->iproc) d->iproc(d, type, pid, param, data);
+}
+
+static void message(Device *d, u32 pid, const char *text)
+{
+    event(d, EV_MESSAGE, pid, 1, (void *)text);
+}
+
+static void progress(Device *d, u32 pid, u32 done, u32 total)
+{
+    u32 bytes = done;
+    event(d, EV_PROGRESS, pid, total ? (u32)((uint64_t)done * 100 / total) : 100, &bytes);
+}
+
+static void area_event(Device *d, u32 pid, u32 area, u32 start, u32 end)
+{
+    InfoAreaData data = { 1, area, 2, start, end };
+    event(d, EV_AREA, pid, 0, &data);
+}
+
+static u32 end_event(Device *d, u32 pid, u32 code)
+{
+    event(d, EV_END, pid, code, NULL);
+    return status(code);
+}
+
+/* A simulated command and its reply through the driver callback: a command byte, then data. */
+static void exchange(Device *d, u8 command, const u8 *data, u32 size)
+{
+    if (!d->dproc) return;
+    u8 packet[1 + 64];
+    if (size > 64) size = 64;
+    packet[0] = command;
+    if (size) memcpy(packet + 1, data, size);
+    d->dproc(d, 0, size + 1, packet);
+    u8 reply[2] = { command, 0x06 }; /* acknowledged */
+    d->dproc(d, 1, sizeof reply, reply);
+}
+
+static int offers_baudrate(const DeviceDef *def, u32 rate)
+{
+    for (int i = 0; i < 4; i++)
+        if (def->bauds[i] && def->bauds[i] == rate) return 1;
+    return 0;
+}
+
+u32 RFP_ConnectEx(void *handle, u32 mode, u32 baudrate, u32 flags, void *hex)
+{
+    Device *d = handle;
+    (void)mode;
+    (void)hex;
+    if (!d) return status(E_INVALID_HANDLE);
+    if (baudrate && !offers_baudrate(d->def, baudrate)) return status(E_BAD_BAUDRATE);
+    event(d, EV_BEGIN, PID_CONNECT, 0, NULL);
+    message(d, PID_CONNECT, "Connecting to the device.");
+    exchange(d, 0x00, NULL, 0);
+    if (d->def->id_size) {
+        /* The device holds an ID: ask for it, starting from the one given through SetConnectInfo. */
+        u8 id[64];
+        u32 size = d->def->id_size, unused = 0;
+        memset(id, 0xFF, sizeof id);
+        memcpy(id, d->connect_id, d->connect_id_size < size ? d->connect_id_size : size);
+        if (d->qproc) d->qproc(d, 0, SEC_ID, size, id, &unused);
+        exchange(d, 0x15, id, size);
+        if (memcmp(id, d->id, size) != 0) {
+            /* ConnectFlags.ForceConnect connects anyway, with an IDMismatch warning. */
+            if (!(flags & 0x10)) return end_event(d, PID_CONNECT, E_DEV_AUTHENTICATION);
+            event(d, EV_WARNING, PID_CONNECT, 0x83000001u, NULL);
+        }
+    }
+    if (baudrate) d->baudrate = baudrate;
+    d->connected = 1;
+    message(d, PID_CONNECT, "Connected.");
+    progress(d, PID_CONNECT, 1, 1);
+    return end_event(d, PID_CONNECT, E_SUCCESS);
+}
+
+static u32 check_connected(Device *d)
+{
+    if (!d) return E_INVALID_HANDLE;
+    return d->connected ? E_SUCCESS : E_ILLEGAL_CALL;
+}
+
+u32 RFP_GetClockInfo(void *handle, ClockInfo *info)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    memset(info, 0, sizeof *info);
+    info->setup_required = d->def->protocol == 31;
+    info->osc_min = d->def->osc_min;
+    info->osc_max = d->def->osc_max;
+    info->cpu_min = d->def->osc_min;
+    info->cpu_max = d->def->osc_max * 4;
+    info->pclk_min = d->def->osc_min;
+    info->pclk_max = d->def->osc_max * 2;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetupClock(void *handle, u8 option, u32 clock, u32 pll, u32 system)
+{
+    Device *d = handle;
+    (void)option;
+    (void)pll;
+    (void)system;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (clock < d->def->osc_min || clock > d->def->osc_max) return status(E_DEV_OSC_CLOCK);
+    d->clock = clock;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_GetBaudrateInfo(void *handle, BaudrateInfo *info, u32 *rates)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    memset(info, 0, sizeof *info);
+    info->cpu_clock = d->clock ? d->clock : d->def->osc_max;
+    info->peri_clock = info->cpu_clock;
+    info->baud_min = d->def->bauds[0];
+    for (int i = 0; i < 4 && d->def->bauds[i]; i++) {
+        rates[info->baud_num++] = d->def->bauds[i];
+        info->baud_max = d->def->bauds[i];
+    }
+    info->baud_default = d->def->baud_default;
+    return status(E_SUCCESS);
+}
+
+u32 RFP_SetupBaudrate(void *handle, u32 rate)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!offers_baudrate(d->def, rate)) return status(E_BAD_BAUDRATE);
+    exchange(d, 0x34, (const u8 *)&rate, sizeof rate);
+    d->baudrate = rate;
+    return status(E_SUCCESS);
+}
+
+static const MemoryAreaInfo *find_area(const Device *d, u32 area)
+{
+    for (int i = 0; i < d->area_count; i++)
+        if (d->areas[i].area == area) return &d->areas[i];
+    return NULL;
+}
+
+u32 RFP_GetDeviceString(void *handle, u32 type, char *buffer)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    const char *text;
+    switch (type) {
+    case DS_NAME: text = d->def->name; break;
+    case DS_BOOT: text = d->def->boot_version; break;
+    case DS_CODE: text = d->def->code; break;
+    case DS_ID: text = d->def->unique_id; break;
+    case DS_EXT_NAME: case DS_EXT_MAKER: case DS_EXT_TYPE: case DS_EXT_DENSITY: text = ""; break;
+    default: return status(E_INVALID_ARG);
+    }
+    snprintf(buffer, 128, "%s", text);
+    return status(E_SUCCESS);
+}
+
+u32 RFP_GetDeviceInfo(void *handle, u32 type, u32 *value)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    *value = 0;
+    if (r) return status(r);
+    if (type == 902) { *value = d->def->protocol; return status(E_SUCCESS); }
+    if (type == 1) { *value = (u32)d->area_count; return status(E_SUCCESS); }
+    static const u32 known[] = { 3, 4, 5, 6, 7, 8, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 30, 31, 32, 50, 200, 911 };
+    int found = 0;
+    for (size_t i = 0; i < sizeof known / sizeof known[0]; i++) found |= known[i] == type;
+    if (!found) return status(E_INVALID_ARG);
+    for (int i = 0; i < 16 && d->def->info[i][0]; i++)
+        if (d->def->info[i][0] == type) *value = d->def->info[i][1];
+    return status(E_SUCCESS);
+}
+
+uint8_t RFP_GetMemoryInfo(void *handle, MemoryAreaInfo *list)
+{
+    Device *d = handle;
+    u32 r = check_connected(d);
+    status(r);
+    if (r) return 0;
+    memcpy(list, d->areas, (size_t)d->area_count * sizeof *list);
+    return (uint8_t)d->area_count;
 }
