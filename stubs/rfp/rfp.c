@@ -26,6 +26,7 @@ enum {
     E_INVALID_ARG = 0xE2000001u,
     E_INVALID_HANDLE = 0xE2000002u,
     E_INVALID_SIZE = 0xE2000004u,
+    E_INVALID_ADDRESS = 0xE2000005u,
     E_FILE_NOT_FOUND = 0xE3000002u,
     E_CANNOT_OPEN = 0xE3000004u,
     E_FILE_ALREADY_EXISTS = 0xE3000005u,
@@ -43,6 +44,11 @@ enum {
     E_COMM_ALREADY_USED = 0xE3000202u,
     E_DEV_OSC_CLOCK = 0xE1000005u,
     E_DEV_AUTHENTICATION = 0xE1000007u,
+    E_UNSUPPORTED_AREA = 0xE2000006u,
+    E_OPTION_NOT_FOUND = 0xE3000102u,
+    E_AREA_OVER = 0xE3000109u,
+    E_DEV_VERIFY = 0xE1000010u,
+    E_DEV_WRITE = 0xE1000011u,
 };
 
 /* FileType values. */
@@ -69,6 +75,7 @@ static const struct { u32 code; const char *text; } g_messages[] = {
     { E_INVALID_ARG, "Invalid argument." },
     { E_INVALID_HANDLE, "Invalid handle." },
     { E_INVALID_SIZE, "Invalid size." },
+    { E_INVALID_ADDRESS, "Invalid address." },
     { E_FILE_NOT_FOUND, "File not found." },
     { E_CANNOT_OPEN, "Cannot open the file." },
     { E_FILE_ALREADY_EXISTS, "The file already exists." },
@@ -86,6 +93,11 @@ static const struct { u32 code; const char *text; } g_messages[] = {
     { E_COMM_ALREADY_USED, "The tool is already in use." },
     { E_DEV_OSC_CLOCK, "The clock is out of range." },
     { E_DEV_AUTHENTICATION, "ID authentication failed." },
+    { E_UNSUPPORTED_AREA, "The area is not supported." },
+    { E_OPTION_NOT_FOUND, "The option is not found." },
+    { E_AREA_OVER, "The data is outside the device's memory." },
+    { E_DEV_VERIFY, "Verify failed." },
+    { E_DEV_WRITE, "Write failed: the memory is not erased." },
 };
 
 u32 RFP_GetVersion(void) { return 0x10300001u; }
@@ -925,6 +937,38 @@ static const struct { u32 comm; const char *name, *desc; u8 enable; u32 version,
     { 100, "JLINK-SIM-0001", "Simulated J-Link", 1, 0x07000000, 0x07000000 },
 };
 
+#pragma pack(push, 1)
+typedef struct {
+    char name[64], loader_file_name[256], device_name[64];
+    u32 start_address;
+    char external_memory_name[64];
+    u32 external_memory_size, write_unit;
+    u8 sector_num;
+    u32 sector_size[32], sector_count[32];
+} ExternalLoaderInfo;
+#pragma pack(pop)
+
+typedef struct Loader {
+    ExternalLoaderInfo info;
+    struct Loader *next;
+} Loader;
+
+static void loaders_clear(Loader **list)
+{
+    while (*list) {
+        Loader *next = (*list)->next;
+        free(*list);
+        *list = next;
+    }
+}
+
+static u32 def_info(const DeviceDef *def, u32 type)
+{
+    for (int i = 0; i < 16 && def->info[i][0]; i++)
+        if (def->info[i][0] == type) return def->info[i][1];
+    return 0;
+}
+
 typedef struct {
     const DeviceDef *def;
     size_t port;
@@ -939,6 +983,8 @@ typedef struct {
     MemoryAreaInfo areas[MAX_AREAS];
     int area_count;
     Memory memory; /* erased bytes read 0xFF */
+    Option *options; /* flash options the device holds */
+    struct Loader *loaders;
 } Device;
 
 u32 RFP_GetCommList(u32 comm, u32 max, CommListInfo *info)
@@ -978,6 +1024,10 @@ void *RFP_Open(u32 device_type, u32 comm, const char *name, u32 interface, u32 f
     d->baudrate = def->baud_default;
     for (u32 i = 0; i < def->id_size; i++) d->id[i] = (u8)(0x10 + i);
     for (int i = 0; i < MAX_AREAS && def->areas[i].size; i++) d->areas[d->area_count++] = def->areas[i];
+    if (def_info(def, 50)) { /* a TrustZone device starts in the SSD lifecycle state */
+        u8 ssd[4] = { 2, 0, 0, 0 };
+        option_set(&d->options, 112, sizeof ssd, ssd);
+    }
     status(E_SUCCESS);
     return d;
 }
@@ -988,6 +1038,8 @@ u32 RFP_Close(void *handle, u32 type)
     (void)type;
     if (!d) return status(E_INVALID_HANDLE);
     mem_clear(&d->memory);
+    options_clear(&d->options);
+    loaders_clear(&d->loaders);
     free(d);
     return status(E_SUCCESS);
 }
@@ -1206,7 +1258,8 @@ u32 RFP_GetDeviceString(void *handle, u32 type, char *buffer)
     case DS_BOOT: text = d->def->boot_version; break;
     case DS_CODE: text = d->def->code; break;
     case DS_ID: text = d->def->unique_id; break;
-    case DS_EXT_NAME: case DS_EXT_MAKER: case DS_EXT_TYPE: case DS_EXT_DENSITY: text = ""; break;
+    case DS_EXT_NAME: text = d->loaders ? d->loaders->info.external_memory_name : ""; break;
+    case DS_EXT_MAKER: case DS_EXT_TYPE: case DS_EXT_DENSITY: text = ""; break;
     default: return status(E_INVALID_ARG);
     }
     snprintf(buffer, 128, "%s", text);
@@ -1225,8 +1278,10 @@ u32 RFP_GetDeviceInfo(void *handle, u32 type, u32 *value)
     int found = 0;
     for (size_t i = 0; i < sizeof known / sizeof known[0]; i++) found |= known[i] == type;
     if (!found) return status(E_INVALID_ARG);
-    for (int i = 0; i < 16 && d->def->info[i][0]; i++)
-        if (d->def->info[i][0] == type) *value = d->def->info[i][1];
+    *value = def_info(d->def, type);
+    /* An external loader adds its memory. */
+    if (d->loaders && type == 19) *value = 1;
+    if (d->loaders && type == 911) *value = d->loaders->info.external_memory_size;
     return status(E_SUCCESS);
 }
 
@@ -1238,4 +1293,493 @@ uint8_t RFP_GetMemoryInfo(void *handle, MemoryAreaInfo *list)
     if (r) return 0;
     memcpy(list, d->areas, (size_t)d->area_count * sizeof *list);
     return (uint8_t)d->area_count;
+}
+
+/* ---- memory operations */
+
+enum { FF_NO_ERASE = 0x20, FF_VERIFY = 0x10000 };
+enum { AP_ERASE_CHIP = 0x1, AP_ERASE_ALL = 0x2, AP_ERASE_RANGE = 0x4, AP_WRITE = 0x10, AP_VERIFY = 0x20,
+       AP_WRITE_OPTIONS = 0x100, AP_VERIFY_OPTIONS = 0x200, AP_SUM_DEVICE = 0x1000, AP_SUM_FILE = 0x2000 };
+#define AP_IGNORE_RANGE 0x01000000u
+#define AREA_ALL 0x00FFFFFFu
+#define AREA_CHIP 0xFFFFFFFFu
+
+static const MemoryAreaInfo *area_at(const Device *d, u32 address)
+{
+    for (int i = 0; i < d->area_count; i++)
+        if (address - d->areas[i].address < d->areas[i].size) return &d->areas[i];
+    return NULL;
+}
+
+static void begin(Device *d, u32 pid) { event(d, EV_BEGIN, pid, 0, NULL); }
+
+static u8 device_byte(const Device *d, u32 address)
+{
+    u8 value;
+    mem_get(&d->memory, address, &value);
+    return value;
+}
+
+/* Erasing returns bytes to the not-held state, which reads 0xFF. */
+static void erase_bytes(Device *d, u32 start, u32 end)
+{
+    for (u32 a = start;; a++) {
+        Page *p = page_find(&d->memory, a & ~(PAGE_SIZE - 1));
+        if (p) p->present[(a & (PAGE_SIZE - 1)) / 8] &= (u8)~(1u << (a % 8));
+        if (a == end) break;
+    }
+}
+
+static void erase_area(Device *d, u32 pid, const MemoryAreaInfo *a)
+{
+    area_event(d, pid, a->area, a->address, a->address + a->size - 1);
+    erase_bytes(d, a->address, a->address + a->size - 1);
+    exchange(d, 0x22, (const u8 *)&a->address, 4);
+    progress(d, pid, a->size, a->size);
+}
+
+/* Erases the erase blocks that the range touches. */
+static u32 erase_range(Device *d, u32 pid, u32 start, u32 end)
+{
+    const MemoryAreaInfo *a = area_at(d, start);
+    if (!a || area_at(d, end) != a) return E_AREA_OVER;
+    u32 unit = a->erase_unit ? a->erase_unit : a->size;
+    u32 first = a->address + (start - a->address) / unit * unit;
+    u32 last = a->address + (end - a->address) / unit * unit + unit - 1;
+    area_event(d, pid, a->area, first, last);
+    erase_bytes(d, first, last);
+    progress(d, pid, last - first + 1, last - first + 1);
+    return E_SUCCESS;
+}
+
+u32 RFP_Erase(void *handle, u32 area, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    const MemoryAreaInfo *one = area == AREA_ALL || area == AREA_CHIP ? NULL : find_area(d, area);
+    if (!one && area != AREA_ALL && area != AREA_CHIP) return status(E_UNSUPPORTED_AREA);
+    u32 pid = area == AREA_CHIP ? PID_ERASECHIP : PID_ERASE;
+    begin(d, pid);
+    for (int i = 0; i < d->area_count; i++)
+        if (!one || &d->areas[i] == one) erase_area(d, pid, &d->areas[i]);
+    return end_event(d, pid, E_SUCCESS);
+}
+
+static int range_blank(const Device *d, u32 start, u32 end)
+{
+    for (u32 a = start;; a++) {
+        if (device_byte(d, a) != 0xFF) return 0;
+        if (a == end) return 1;
+    }
+}
+
+u32 RFP_BlankCheck(void *handle, u32 area, u32 flags, u32 *result)
+{
+    Device *d = handle;
+    (void)flags;
+    *result = 0;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    const MemoryAreaInfo *a = find_area(d, area);
+    if (!a) return status(E_UNSUPPORTED_AREA);
+    begin(d, PID_BLANKCHECK);
+    area_event(d, PID_BLANKCHECK, a->area, a->address, a->address + a->size - 1);
+    *result = (u32)range_blank(d, a->address, a->address + a->size - 1);
+    progress(d, PID_BLANKCHECK, a->size, a->size);
+    return end_event(d, PID_BLANKCHECK, E_SUCCESS);
+}
+
+u32 RFP_RangeBlankCheck(void *handle, u32 start, u32 end, u32 flags, u32 *result)
+{
+    Device *d = handle;
+    (void)flags;
+    *result = 0;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    const MemoryAreaInfo *a = area_at(d, start);
+    if (!a || area_at(d, end) != a || end < start) return status(E_AREA_OVER);
+    begin(d, PID_BLANKCHECK);
+    area_event(d, PID_BLANKCHECK, a->area, start, end);
+    *result = (u32)range_blank(d, start, end);
+    progress(d, PID_BLANKCHECK, end - start + 1, end - start + 1);
+    return end_event(d, PID_BLANKCHECK, E_SUCCESS);
+}
+
+typedef struct { Device *d; u32 status; } AreaCheck;
+
+static int check_area_visit(void *ctx, u32 address, const u8 *data, u32 len)
+{
+    AreaCheck *c = ctx;
+    (void)data;
+    for (u32 i = 0; i < len; i++)
+        if (!area_at(c->d, address + i)) { c->status = E_AREA_OVER; return 0; }
+    return 1;
+}
+
+u32 RFP_CheckAreaOver(void *handle, void *hex)
+{
+    Device *d = handle;
+    Hex *h = hex;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!h) return status(E_INVALID_HANDLE);
+    AreaCheck c = { d, E_SUCCESS };
+    mem_runs(&h->memory, 256, check_area_visit, &c);
+    return status(c.status);
+}
+
+/* Checks that each range lies inside one area. */
+static u32 check_ranges(const Device *d, u32 count, const u32 *starts, const u32 *ends)
+{
+    for (u32 i = 0; i < count; i++) {
+        const MemoryAreaInfo *a = area_at(d, starts[i]);
+        if (!a || ends[i] < starts[i] || area_at(d, ends[i]) != a) return E_AREA_OVER;
+    }
+    return E_SUCCESS;
+}
+
+/* Writes the buffer's bytes in a range; unerased device bytes refuse the write. */
+static u32 write_range(Device *d, const Hex *h, u32 pid, u32 start, u32 end)
+{
+    area_event(d, pid, area_at(d, start)->area, start, end);
+    for (u32 a = start;; a++) {
+        u8 value;
+        if (mem_get(&h->memory, a, &value)) {
+            if (device_byte(d, a) != 0xFF) return E_DEV_WRITE;
+            if (!mem_set(&d->memory, a, value)) return E_OUT_OF_MEMORY;
+        }
+        if (a == end) break;
+    }
+    exchange(d, 0x13, (const u8 *)&start, 4);
+    progress(d, pid, end - start + 1, end - start + 1);
+    return E_SUCCESS;
+}
+
+/* Compares the device with the buffer's bytes in a range. */
+static u32 verify_range(Device *d, const Hex *h, u32 pid, u32 start, u32 end)
+{
+    area_event(d, pid, area_at(d, start)->area, start, end);
+    for (u32 a = start;; a++) {
+        u8 value;
+        if (mem_get(&h->memory, a, &value) && device_byte(d, a) != value) return E_DEV_VERIFY;
+        if (a == end) break;
+    }
+    progress(d, pid, end - start + 1, end - start + 1);
+    return E_SUCCESS;
+}
+
+u32 RFP_RangeWriteArray(void *handle, void *hex, u32 count, const u32 *starts, const u32 *ends, u32 flags)
+{
+    Device *d = handle;
+    Hex *h = hex;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!h) return status(E_INVALID_HANDLE);
+    if ((r = check_ranges(d, count, starts, ends))) return status(r);
+    u32 pid = flags & FF_NO_ERASE ? PID_WRITE : 7; /* EraseWrite */
+    begin(d, pid);
+    for (u32 i = 0; !r && i < count; i++) {
+        if (!(flags & FF_NO_ERASE)) r = erase_range(d, pid, starts[i], ends[i]);
+        if (!r) r = write_range(d, h, pid, starts[i], ends[i]);
+        if (!r && (flags & FF_VERIFY)) r = verify_range(d, h, pid, starts[i], ends[i]);
+    }
+    return end_event(d, pid, r);
+}
+
+static u32 read_range(Device *d, Hex *h, u32 start, u32 end)
+{
+    area_event(d, PID_READ, area_at(d, start)->area, start, end);
+    for (u32 a = start;; a++) {
+        if (!mem_set(&h->memory, a, device_byte(d, a))) return E_OUT_OF_MEMORY;
+        if (a == end) break;
+    }
+    exchange(d, 0x52, (const u8 *)&start, 4);
+    progress(d, PID_READ, end - start + 1, end - start + 1);
+    return E_SUCCESS;
+}
+
+u32 RFP_Read(void *handle, void *hex, u32 area, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!hex) return status(E_INVALID_HANDLE);
+    const MemoryAreaInfo *a = find_area(d, area);
+    if (!a) return status(E_UNSUPPORTED_AREA);
+    begin(d, PID_READ);
+    return end_event(d, PID_READ, read_range(d, hex, a->address, a->address + a->size - 1));
+}
+
+u32 RFP_RangeReadArray(void *handle, void *hex, u32 count, const u32 *starts, const u32 *ends, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!hex) return status(E_INVALID_HANDLE);
+    if ((r = check_ranges(d, count, starts, ends))) return status(r);
+    begin(d, PID_READ);
+    for (u32 i = 0; !r && i < count; i++) r = read_range(d, hex, starts[i], ends[i]);
+    return end_event(d, PID_READ, r);
+}
+
+u32 RFP_RangeCopyHex(void *handle, void *source, void *destination, u32 count, const u32 *starts, const u32 *ends, u32 flags)
+{
+    Hex *src = source, *dst = destination;
+    (void)flags;
+    if (!handle || !src || !dst) return status(E_INVALID_HANDLE);
+    for (u32 i = 0; i < count; i++) {
+        if (ends[i] < starts[i]) return status(E_INVALID_ADDRESS);
+        for (u32 a = starts[i];; a++) {
+            u8 value;
+            if (mem_get(&src->memory, a, &value) && !mem_set(&dst->memory, a, value)) return status(E_OUT_OF_MEMORY);
+            if (a == ends[i]) break;
+        }
+    }
+    return status(E_SUCCESS);
+}
+
+/* ---- options */
+
+static u32 write_option(Device *d, const Hex *h, u32 type)
+{
+    Option *o = option_find(h->options, type);
+    if (!o) return E_OPTION_NOT_FOUND;
+    exchange(d, 0x40, o->data, o->size);
+    return option_set(&d->options, type, o->size, o->data);
+}
+
+/* An option the buffer holds is compared; otherwise the device must hold it. */
+static u32 verify_option(Device *d, const Hex *h, u32 type)
+{
+    Option *mine = option_find(h->options, type), *device = option_find(d->options, type);
+    if (!device) return E_DEV_VERIFY;
+    if (mine && (mine->size != device->size || memcmp(mine->data, device->data, device->size))) return E_DEV_VERIFY;
+    return E_SUCCESS;
+}
+
+u32 RFP_WriteDeviceOption(void *handle, void *hex, u32 type, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!hex) return status(E_INVALID_HANDLE);
+    begin(d, PID_WRITE);
+    return end_event(d, PID_WRITE, write_option(d, hex, type));
+}
+
+u32 RFP_ReadDeviceOption(void *handle, void *hex, u32 type, u32 flags)
+{
+    Device *d = handle;
+    Hex *h = hex;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!h) return status(E_INVALID_HANDLE);
+    begin(d, PID_READ);
+    Option *o = option_find(d->options, type);
+    r = o ? option_set(&h->options, type, o->size, o->data) : E_OPTION_NOT_FOUND;
+    return end_event(d, PID_READ, r);
+}
+
+u32 RFP_VerifyDeviceOption(void *handle, void *hex, u32 type, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!hex) return status(E_INVALID_HANDLE);
+    begin(d, PID_VERIFY);
+    return end_event(d, PID_VERIFY, verify_option(d, hex, type));
+}
+
+/* ---- checksums and the automatic procedure */
+
+enum { SUM_ADD32 = 0x1, SUM_CRC32 = 0x2, SUM_SUB16 = 0x4, SUM_CRC16 = 0x8, SUM_K0S = 0x10, SUM_ADD16 = 0x20 };
+
+static u32 checksum(u32 type, const Device *d, const Hex *h, u32 count, const u32 *starts, const u32 *ends)
+{
+    u32 add = 0, crc32 = 0xFFFFFFFFu;
+    uint16_t crc16 = 0xFFFF;
+    for (u32 i = 0; i < count; i++)
+        for (u32 a = starts[i];; a++) {
+            u8 value = 0xFF;
+            if (h) mem_get(&h->memory, a, &value); else value = device_byte(d, a);
+            add += value;
+            crc32 ^= value;
+            for (int k = 0; k < 8; k++) crc32 = crc32 >> 1 ^ (0xEDB88320u & (0u - (crc32 & 1)));
+            crc16 ^= (uint16_t)(value << 8);
+            for (int k = 0; k < 8; k++) crc16 = (uint16_t)(crc16 & 0x8000 ? crc16 << 1 ^ 0x1021 : crc16 << 1);
+            if (a == ends[i]) break;
+        }
+    switch (type) {
+    case SUM_ADD32: return add;
+    case SUM_CRC32: return ~crc32;
+    case SUM_SUB16: return (uint16_t)(0u - add);
+    case SUM_CRC16: return crc16;
+    default: return (uint16_t)add; /* Add16 */
+    }
+}
+
+static void report_sums(Device *d, const Hex *h, u32 sums, u32 count, const u32 *starts, const u32 *ends)
+{
+    static const struct { u32 type; const char *name; int digits; } kinds[] = {
+        { SUM_ADD32, "32bit additive", 8 }, { SUM_CRC32, "CRC-32", 8 }, { SUM_SUB16, "16bit subtractive", 4 },
+        { SUM_CRC16, "CRC-16", 4 }, { SUM_ADD16, "16bit additive", 4 },
+    };
+    for (size_t i = 0; i < sizeof kinds / sizeof kinds[0]; i++) {
+        if (!(sums & kinds[i].type)) continue;
+        char line[96];
+        snprintf(line, sizeof line, "%s checksum (%s): %0*X", h ? "File" : "Device", kinds[i].name, kinds[i].digits,
+                 checksum(kinds[i].type, d, h, count, starts, ends));
+        message(d, PID_CHECKSUM, line);
+    }
+}
+
+u32 RFP_AutoProcedure(void *handle, u32 actions, void *hex, u32 count, const u32 *starts, const u32 *ends, u32 sums, u32 flags)
+{
+    Device *d = handle;
+    Hex *h = hex;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    if (!h) return status(E_INVALID_HANDLE);
+    if (sums & SUM_K0S) return status(E_UNSUPPORTED_FUNCTION);
+    /* Without ranges, or with IgnoreRange, the procedure covers every area. */
+    u32 area_starts[MAX_AREAS], area_ends[MAX_AREAS];
+    if (!count || (flags & AP_IGNORE_RANGE)) {
+        for (int i = 0; i < d->area_count; i++) {
+            area_starts[i] = d->areas[i].address;
+            area_ends[i] = d->areas[i].address + d->areas[i].size - 1;
+        }
+        count = (u32)d->area_count;
+        starts = area_starts;
+        ends = area_ends;
+    }
+    if ((r = check_ranges(d, count, starts, ends))) return status(r);
+    begin(d, PID_WRITE);
+    if (actions & (AP_ERASE_CHIP | AP_ERASE_ALL)) {
+        message(d, PID_ERASE, actions & AP_ERASE_CHIP ? "Erasing the chip." : "Erasing all areas.");
+        for (int i = 0; i < d->area_count; i++) erase_area(d, PID_ERASE, &d->areas[i]);
+    }
+    if (actions & AP_ERASE_RANGE) {
+        message(d, PID_ERASE, "Erasing the ranges.");
+        for (u32 i = 0; !r && i < count; i++) r = erase_range(d, PID_ERASE, starts[i], ends[i]);
+    }
+    if (!r && (actions & AP_WRITE)) {
+        message(d, PID_WRITE, "Writing.");
+        for (u32 i = 0; !r && i < count; i++) r = write_range(d, h, PID_WRITE, starts[i], ends[i]);
+    }
+    if (!r && (actions & AP_VERIFY)) {
+        message(d, PID_VERIFY, "Verifying.");
+        for (u32 i = 0; !r && i < count; i++) r = verify_range(d, h, PID_VERIFY, starts[i], ends[i]);
+    }
+    for (Option *o = h->options; !r && (actions & AP_WRITE_OPTIONS) && o; o = o->next) {
+        message(d, PID_WRITE, "Writing a flash option.");
+        r = write_option(d, h, o->type);
+    }
+    for (Option *o = h->options; !r && (actions & AP_VERIFY_OPTIONS) && o; o = o->next) {
+        message(d, PID_VERIFY, "Verifying a flash option.");
+        r = verify_option(d, h, o->type);
+    }
+    if (!r && (actions & AP_SUM_DEVICE)) report_sums(d, NULL, sums, count, starts, ends);
+    if (!r && (actions & AP_SUM_FILE)) report_sums(d, h, sums, count, starts, ends);
+    return end_event(d, PID_WRITE, r);
+}
+
+/* ---- boot commands */
+
+u32 RFP_BootCommand(void *handle, u32 command, u32 flags)
+{
+    Device *d = handle;
+    (void)flags;
+    u32 r = check_connected(d);
+    if (r) return status(r);
+    /* SWAS recovery exists on the RH850_2B protocol only. */
+    if (command != 0x1B || d->def->protocol != 31) return status(E_UNSUPPORTED_FUNCTION);
+    begin(d, PID_SETUP);
+    exchange(d, 0x1B, NULL, 0);
+    message(d, PID_SETUP, "SWAS recovered.");
+    return end_event(d, PID_SETUP, E_SUCCESS);
+}
+
+/* ---- external loaders
+ * A loader description is the stand-in's own plain text: "key=value" lines with the keys name,
+ * device, start, memory, size, write_unit and sector ("size,count", once for each group). */
+
+static u32 read_loader(const char *path, ExternalLoaderInfo *info)
+{
+    Text t;
+    u32 r = read_file(path, &t);
+    if (r) return r;
+    memset(info, 0, sizeof *info);
+    snprintf(info->loader_file_name, sizeof info->loader_file_name, "%s", path);
+    char *cursor = t.text, *line;
+    while (!r && (line = next_line(&cursor))) {
+        line = trim(line);
+        char *eq = strchr(line, '=');
+        if (!*line || *line == '#') continue;
+        if (!eq) { r = E_BAD_FILE; break; }
+        *eq = 0;
+        char *key = trim(line), *value = trim(eq + 1), *end;
+        u32 number = (u32)strtoul(value, &end, 0);
+        if (!strcmp(key, "name")) snprintf(info->name, sizeof info->name, "%s", value);
+        else if (!strcmp(key, "device")) snprintf(info->device_name, sizeof info->device_name, "%s", value);
+        else if (!strcmp(key, "memory")) snprintf(info->external_memory_name, sizeof info->external_memory_name, "%s", value);
+        else if (!strcmp(key, "start") && !*end) info->start_address = number;
+        else if (!strcmp(key, "size") && !*end) info->external_memory_size = number;
+        else if (!strcmp(key, "write_unit") && !*end) info->write_unit = number;
+        else if (!strcmp(key, "sector") && *end == ',' && info->sector_num < 32) {
+            info->sector_size[info->sector_num] = number;
+            info->sector_count[info->sector_num++] = (u32)strtoul(end + 1, &end, 0);
+            if (*end) r = E_BAD_FILE;
+        } else r = E_BAD_FILE;
+    }
+    free(t.text);
+    if (!r && (!info->name[0] || !info->external_memory_size || !info->sector_num)) r = E_BAD_FILE;
+    return r;
+}
+
+u32 RFP_GetExternalLoaderInfo(void *handle, const char *path, ExternalLoaderInfo *info)
+{
+    if (!handle) return status(E_INVALID_HANDLE);
+    return status(read_loader(path, info));
+}
+
+u32 RFP_SetupExternalLoader(void *handle, const char *path, const char *parameter)
+{
+    Device *d = handle;
+    (void)parameter;
+    if (!d) return status(E_INVALID_HANDLE);
+    if (d->area_count >= MAX_AREAS) return status(E_UNSUPPORTED_AREA);
+    Loader *l = calloc(1, sizeof *l);
+    if (!l) return status(E_OUT_OF_MEMORY);
+    u32 r = read_loader(path, &l->info);
+    if (r) { free(l); return status(r); }
+    l->next = d->loaders;
+    d->loaders = l;
+    /* The loader's memory becomes area ExternalFlash1 of the device. */
+    MemoryAreaInfo *a = &d->areas[d->area_count++];
+    memset(a, 0, sizeof *a);
+    a->area = 0x300000;
+    a->address = l->info.start_address;
+    a->size = l->info.external_memory_size;
+    a->write_unit = l->info.write_unit;
+    a->erase_unit = l->info.sector_size[0];
+    a->sum_unit = a->read_unit = 1;
+    snprintf(a->name, sizeof a->name, "%s", l->info.external_memory_name);
+    return status(E_SUCCESS);
+}
+
+u32 RFP_GetExternalLoaderList(void *handle, u32 max, ExternalLoaderInfo *list)
+{
+    Device *d = handle;
+    if (!d) { status(E_INVALID_HANDLE); return 0; }
+    u32 count = 0;
+    for (Loader *l = d->loaders; l && count < max; l = l->next) list[count++] = l->info;
+    status(E_SUCCESS);
+    return count;
 }
