@@ -106,6 +106,89 @@ namespace CaltaTor.FlashProgrammer.Tests
         }
     }
 
+    public class CommandLineCommandTests
+    {
+        static CommandLineParser MakeParser()
+        {
+            var parser = new CommandLineParser("rfp");
+            parser.AddHelpOptions("help");
+            var write = parser.AddCommand("write", "write a file");
+            write.Add("file", "program file").Param("path", "file to write").Required().NoOverwrite().GlobalHelpText();
+            write.Add("verify", "verify after writing");
+            write.AddExample("-write -file prog.mot -verify");
+            var erase = parser.AddCommand("erase", "erase the device");
+            erase.Add("area", "area to erase").Param("name", "area name").GlobalHelpText();
+            parser.MainCategory.Add("port", "port name").Param("name", "port");
+            parser.MainCategory.AddExample("-erase -area code");
+            return parser;
+        }
+
+        [Fact]
+        public void SelectsACommandAndReadsItsOptions()
+        {
+            var parser = MakeParser();
+            Assert.True(parser.Parse("-write", "-file", "a.mot", "-verify", "-port", "COM1"));
+            Assert.Equal("write", parser.SelectedCategory);
+            Assert.Equal("a.mot", parser.ReadSingleOptionParameter("file"));
+            Assert.True(parser.SpecifiedOption("verify"));
+            Assert.Equal("COM1", parser.ReadSingleOptionParameter("port"));
+        }
+
+        [Fact]
+        public void CommandRulesAreEnforced()
+        {
+            var parser = MakeParser();
+            Assert.Equal("No command is specified", Assert.Throws<ArgumentException>(() => parser.Parse("-port", "COM1")).Message);
+            Assert.Equal(Messages.Cli.InvalidOption("area"), Assert.Throws<ArgumentException>(() => parser.Parse("-write", "-area", "code")).Message);
+            Assert.Equal(Messages.Cli.RequiredOption("file"), Assert.Throws<ArgumentException>(() => parser.Parse("-write", "-verify")).Message);
+            Assert.Equal(Messages.Cli.MultipleParameter("b.mot"), Assert.Throws<ArgumentException>(() => parser.Parse("-write", "-file", "a.mot", "-file", "b.mot")).Message);
+            Assert.False(parser.Parse("-help"));
+            Assert.True(parser.Parse("-erase"));
+            Assert.Equal("erase", parser.SelectedCategory);
+        }
+
+        [Fact]
+        public void MainUsageListsCommandsOptionsParametersAndExamples()
+        {
+            var parser = MakeParser();
+            var text = CommandLineTests.CaptureConsole(parser.ShowUsage);
+            var expected = string.Join(Environment.NewLine,
+                "Usage: rfp [command] [options...] ",
+                "",
+                "Commands:",
+                "  -write                        : write a file",
+                "  -erase                        : erase the device",
+                "",
+                "Options:",
+                "  -port name                    : port name",
+                "                           name : port",
+                "",
+                "Options for write:",
+                "  -file path                    : program file",
+                "  -verify                       : verify after writing",
+                "",
+                "Options for erase:",
+                "  -area name                    : area to erase",
+                "");
+            Assert.StartsWith(expected, text);
+            Assert.Contains("Parameters:" + Environment.NewLine + "  path                          : file to write" + Environment.NewLine + "  name                          : area name", text);
+            Assert.EndsWith("Examples:" + Environment.NewLine + "  > rfp -erase -area code".PadRight(32) + Environment.NewLine + Environment.NewLine, text);
+        }
+
+        [Fact]
+        public void UsageOfASelectedCommand()
+        {
+            var parser = MakeParser();
+            parser.Parse("-write", "-file", "a.mot");
+            var text = CommandLineTests.CaptureConsole(parser.ShowUsage);
+            Assert.StartsWith("Usage: rfp -write [options...] ", text);
+            Assert.Contains("  -file path                    : program file", text);
+            Assert.DoesNotContain("-area", text);
+            Assert.DoesNotContain("Commands:", text);
+            Assert.Contains("> rfp -write -file prog.mot -verify", text);
+        }
+    }
+
     public class ParameterConverterTests
     {
         [Fact]

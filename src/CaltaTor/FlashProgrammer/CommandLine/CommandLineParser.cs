@@ -307,6 +307,19 @@ namespace CaltaTor.FlashProgrammer.CommandLine
        
         public CommandLineSetter MainCategory { get { return new CommandLineSetter(this, ""); } }
 
+        /// <summary>
+        /// Adds a command, given on the command line as an option of its own name, and hands back
+        /// the setter for the options of that command.
+        /// </summary>
+        public CommandLineSetter AddCommand(string name, string help = "")
+        {
+            AddOptions(new CommandLineData(name, help), "");
+            _categoryOptionNames.Add(name);
+            _categoryOptions.Add(name, []);
+            _exampleMessages.Add(name, []);
+            return new CommandLineSetter(this, name);
+        }
+
         public bool SpecifiedHelpOption() => _helpOptionNames.Any(SpecifiedOption);
 
         public bool SpecifiedVersionOption() => _versionOptionNames.Any(SpecifiedOption);
@@ -392,16 +405,16 @@ namespace CaltaTor.FlashProgrammer.CommandLine
 
             public bool Specified { get; set; } = false;
 
-            public bool IsRequired { get; private set; } = false;
+            public bool IsRequired { get; set; } = false;
 
             public bool IsVariable { get; set; } = false;
 
-            public bool NoOverwrite { get; private set; } = false;
+            public bool NoOverwrite { get; set; } = false;
 
             public List<string> AliasNames { get; } = new List<string>();
             public List<string> ExclusiveOptionNames { get; } = new List<string>();
 
-            public bool IsGlobalHelpText { get; private set; } = false;
+            public bool IsGlobalHelpText { get; set; } = false;
             public Parameters Parameters { get; } = new();
             public bool CompareName(string otherName)
             {
@@ -590,6 +603,30 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                 return this;
             }
 
+            public OptionSetter Required()
+            {
+                _commandLineData.IsRequired = true;
+                return this;
+            }
+
+            /// <summary>
+            /// Each parameter of the option takes one value only; a repeated value is refused.
+            /// </summary>
+            public OptionSetter NoOverwrite()
+            {
+                _commandLineData.NoOverwrite = true;
+                return this;
+            }
+
+            /// <summary>
+            /// The parameter help is printed once, under "Parameters:", rather than beneath the option.
+            /// </summary>
+            public OptionSetter GlobalHelpText()
+            {
+                _commandLineData.IsGlobalHelpText = true;
+                return this;
+            }
+
             public OptionSetter Alias(string aliasName)
             {
                 // Only collisions with the global category, and through it every command category,
@@ -634,6 +671,14 @@ namespace CaltaTor.FlashProgrammer.CommandLine
             public void SetAliasName(string name, string aliasName)
             {
                 Get(name).Alias(aliasName);
+            }
+
+            /// <summary>
+            /// Adds an example line, shown after the command name under "Examples:".
+            /// </summary>
+            public void AddExample(string example)
+            {
+                _commandLine._exampleMessages[_categoryName].Add(example);
             }
 
             readonly CommandLineParser _commandLine;
