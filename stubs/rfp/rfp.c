@@ -1304,6 +1304,13 @@ enum { AP_ERASE_CHIP = 0x1, AP_ERASE_ALL = 0x2, AP_ERASE_RANGE = 0x4, AP_WRITE =
 #define AREA_ALL 0x00FFFFFFu
 #define AREA_CHIP 0xFFFFFFFFu
 
+/* A connected device and a buffer handle. */
+static u32 check_with_buffer(Device *d, const void *hex)
+{
+    u32 r = check_connected(d);
+    return r ? r : hex ? E_SUCCESS : E_INVALID_HANDLE;
+}
+
 static const MemoryAreaInfo *area_at(const Device *d, u32 address)
 {
     for (int i = 0; i < d->area_count; i++)
@@ -1422,9 +1429,8 @@ u32 RFP_CheckAreaOver(void *handle, void *hex)
 {
     Device *d = handle;
     Hex *h = hex;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, h);
     if (r) return status(r);
-    if (!h) return status(E_INVALID_HANDLE);
     AreaCheck c = { d, E_SUCCESS };
     mem_runs(&h->memory, 256, check_area_visit, &c);
     return status(c.status);
@@ -1474,9 +1480,8 @@ u32 RFP_RangeWriteArray(void *handle, void *hex, u32 count, const u32 *starts, c
 {
     Device *d = handle;
     Hex *h = hex;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, h);
     if (r) return status(r);
-    if (!h) return status(E_INVALID_HANDLE);
     if ((r = check_ranges(d, count, starts, ends))) return status(r);
     u32 pid = flags & FF_NO_ERASE ? PID_WRITE : 7; /* EraseWrite */
     begin(d, pid);
@@ -1504,9 +1509,8 @@ u32 RFP_Read(void *handle, void *hex, u32 area, u32 flags)
 {
     Device *d = handle;
     (void)flags;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, hex);
     if (r) return status(r);
-    if (!hex) return status(E_INVALID_HANDLE);
     const MemoryAreaInfo *a = find_area(d, area);
     if (!a) return status(E_UNSUPPORTED_AREA);
     begin(d, PID_READ);
@@ -1517,9 +1521,8 @@ u32 RFP_RangeReadArray(void *handle, void *hex, u32 count, const u32 *starts, co
 {
     Device *d = handle;
     (void)flags;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, hex);
     if (r) return status(r);
-    if (!hex) return status(E_INVALID_HANDLE);
     if ((r = check_ranges(d, count, starts, ends))) return status(r);
     begin(d, PID_READ);
     for (u32 i = 0; !r && i < count; i++) r = read_range(d, hex, starts[i], ends[i]);
@@ -1565,9 +1568,8 @@ u32 RFP_WriteDeviceOption(void *handle, void *hex, u32 type, u32 flags)
 {
     Device *d = handle;
     (void)flags;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, hex);
     if (r) return status(r);
-    if (!hex) return status(E_INVALID_HANDLE);
     begin(d, PID_WRITE);
     return end_event(d, PID_WRITE, write_option(d, hex, type));
 }
@@ -1577,9 +1579,8 @@ u32 RFP_ReadDeviceOption(void *handle, void *hex, u32 type, u32 flags)
     Device *d = handle;
     Hex *h = hex;
     (void)flags;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, h);
     if (r) return status(r);
-    if (!h) return status(E_INVALID_HANDLE);
     begin(d, PID_READ);
     Option *o = option_find(d->options, type);
     r = o ? option_set(&h->options, type, o->size, o->data) : E_OPTION_NOT_FOUND;
@@ -1590,9 +1591,8 @@ u32 RFP_VerifyDeviceOption(void *handle, void *hex, u32 type, u32 flags)
 {
     Device *d = handle;
     (void)flags;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, hex);
     if (r) return status(r);
-    if (!hex) return status(E_INVALID_HANDLE);
     begin(d, PID_VERIFY);
     return end_event(d, PID_VERIFY, verify_option(d, hex, type));
 }
@@ -1644,9 +1644,8 @@ u32 RFP_AutoProcedure(void *handle, u32 actions, void *hex, u32 count, const u32
 {
     Device *d = handle;
     Hex *h = hex;
-    u32 r = check_connected(d);
+    u32 r = check_with_buffer(d, h);
     if (r) return status(r);
-    if (!h) return status(E_INVALID_HANDLE);
     if (sums & SUM_K0S) return status(E_UNSUPPORTED_FUNCTION);
     /* Without ranges, or with IgnoreRange, the procedure covers every area. */
     u32 area_starts[MAX_AREAS], area_ends[MAX_AREAS];
