@@ -26,6 +26,7 @@ namespace CaltaTor.FlashProgrammer.Tests
         {
             Assert.Equal(new[] { R(0, 0x1FF), R(0x300, 0x3FF) }, new[] { R(0x300, 0x3FF), R(0x100, 0x1FF), R(0, 0xFF), R(0x10, 0x20) }.SortAndMerge());
             Assert.Empty(Array.Empty<AddressRange>().SortAndMerge());
+            Assert.Equal(new[] { R(0xFFFF0000, uint.MaxValue) }, new[] { R(0xFFFF0000, 0xFFFFFEFF), R(0xFFFFFF00, uint.MaxValue), R(0xFFFFFFF0, uint.MaxValue) }.SortAndMerge());
         }
 
         [Fact]

@@ -68,6 +68,11 @@ namespace CaltaTor.FlashProgrammer.Tests
             Assert.False(list.LoadFile(WriteDeviceList(goodChecksum: false)));
             Assert.False(list.LoadFile(WriteDeviceList(date: "")));
             Assert.False(list.LoadFile(_path + ".missing"));
+            // A rejected file leaves the list loaded before it in place.
+            Assert.True(list.LoadFile(WriteDeviceList()));
+            new XElement("DeviceList").Save(_path);
+            Assert.False(list.LoadFile(_path));
+            Assert.Equal("RL78_G1x", list.FindDevice("r5f10ZA"));
         }
     }
 }

@@ -146,6 +146,9 @@ namespace CaltaTor.FlashProgrammer.Tests
             Assert.Contains("    OEM Root Public Key 3 Injection: No", signature);
             Assert.Contains("    BLANK Key Injection: No", signature);
             Assert.False(flash.SuppressInformationEvent);
+            flash.SuppressInformationEvent = true;
+            flash.GetSignatureMessage();
+            Assert.True(flash.SuppressInformationEvent);
             // RA8_B has no entry of its own, so the unit is the one the device reports.
             Assert.Equal(4, device.Memory.GetCheckSumUnitSize(0));
         }

@@ -59,7 +59,7 @@ namespace CaltaTor.FlashProgrammer
 
                 int end = cur.Count - 1;
 
-                if (next.Start <= cur[end].End + 1)
+                if (next.Start <= cur[end].End + 1L)
                 {
                     // A range lying wholly inside the current one leaves it unchanged.
                     if (cur[end].End < next.End)
@@ -171,9 +171,8 @@ namespace CaltaTor.FlashProgrammer
         {
             List<AddressRange> list = new();
 
-            foreach (AddressRange range in e)
+            foreach (AddressRange item in e)
             {
-                var item = range;
                 // The start and the end are each aligned with the erase unit at that address,
                 // since the unit size can differ between areas.
                 item.Align(i.Memory.GetEraseUnitSize(item.Start), i.Memory.GetEraseUnitSize(item.End));
@@ -189,9 +188,8 @@ namespace CaltaTor.FlashProgrammer
         {
             List<AddressRange> list = new();
 
-            foreach (AddressRange range in e)
+            foreach (AddressRange item in e)
             {
-                var item = range;
                 item.Align(i.Memory.GetWriteUnitSize(item.Start), i.Memory.GetWriteUnitSize(item.End));
                 list.Add(item);
             }

@@ -60,13 +60,11 @@ namespace CaltaTor.FlashProgrammer
         {
             try
             {
-                // _xDoc is replaced before any check, so a rejected file stays the one that later
-                // lookups read.
-                _xDoc = XElement.Load(path);
+                XElement xDoc = XElement.Load(path);
 
-                XElement xInfoElement = _xDoc.Element("Header");
-                XElement xDevicesElement = _xDoc.Element("Devices");
-                XElement xChecksumElement = _xDoc.Element("Checksum");
+                XElement xInfoElement = xDoc.Element("Header");
+                XElement xDevicesElement = xDoc.Element("Devices");
+                XElement xChecksumElement = xDoc.Element("Checksum");
 
                 if (xInfoElement is null)
                 {
@@ -148,6 +146,9 @@ namespace CaltaTor.FlashProgrammer
                 {
                     CustomAttentionMessage = xInfoElement.Element("Message").Value;
                 }
+
+                // Only a file that passes every check becomes the one that later lookups read.
+                _xDoc = xDoc;
             }
             catch (Exception)
             {

@@ -972,42 +972,51 @@ namespace CaltaTor.FlashProgrammer.Api
           result.Add(pd + pd + "Device density: " + Device.ExtFlashDeviceDensity);
       }
 
-      if (Device.HasTrustZoneType1)
+      // The caller's own setting is given back after the reads, also when one of them throws.
+      bool suppressInformationEvent = SuppressInformationEvent;
+      try
       {
-        // Information events are muted during these reads so that showing the signature fires no
-        // begin, end or progress events. An exception here leaves them muted.
-        SuppressInformationEvent = true;
-        result.Add(pd + "Current state: " + ReadState().DisplayName());
-        result.Add(pd + "SECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.SecKey).ToYesNoString());
-        result.Add(pd + "NONSECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.NonSecKey).ToYesNoString());
-        result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
-        SuppressInformationEvent = false;
-      }
-      if (Device.HasTrustZoneType2)
-      {
-        SuppressInformationEvent = true;
-        result.Add(pd + "Current state: " + ReadState().DisplayName());
-        result.Add($"{pd}Current Authentication Level: {Device.AuthenticationLevel}");
-        result.Add(pd + "AL2 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL2Key).ToYesNoString());
-        result.Add(pd + "AL1 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL1Key).ToYesNoString());
-        result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
-        SuppressInformationEvent = false;
-      }
-      // Unlike the blocks around it, these reads run without suppressing information events.
-      if (withKeyInformation && Device.HasTrustZone)
-      {
-        result.Add(pd + "BLANK Key Injection: " + HasStateKeyInDevice(OptionDataType.BlankKey).ToYesNoString());
-        result.Add(pd + "RMA ACK Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaAckKey).ToYesNoString());
-      }
+        if (Device.HasTrustZoneType1)
+        {
+          // Information events are muted during these reads so that showing the signature fires no
+          // begin, end or progress events.
+          SuppressInformationEvent = true;
+          result.Add(pd + "Current state: " + ReadState().DisplayName());
+          result.Add(pd + "SECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.SecKey).ToYesNoString());
+          result.Add(pd + "NONSECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.NonSecKey).ToYesNoString());
+          result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
+          SuppressInformationEvent = suppressInformationEvent;
+        }
+        if (Device.HasTrustZoneType2)
+        {
+          SuppressInformationEvent = true;
+          result.Add(pd + "Current state: " + ReadState().DisplayName());
+          result.Add($"{pd}Current Authentication Level: {Device.AuthenticationLevel}");
+          result.Add(pd + "AL2 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL2Key).ToYesNoString());
+          result.Add(pd + "AL1 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL1Key).ToYesNoString());
+          result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
+          SuppressInformationEvent = suppressInformationEvent;
+        }
+        // Unlike the blocks around it, these reads run without suppressing information events.
+        if (withKeyInformation && Device.HasTrustZone)
+        {
+          result.Add(pd + "BLANK Key Injection: " + HasStateKeyInDevice(OptionDataType.BlankKey).ToYesNoString());
+          result.Add(pd + "RMA ACK Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaAckKey).ToYesNoString());
+        }
 
-      if (Device.IsRA8x2)
+        if (Device.IsRA8x2)
+        {
+          SuppressInformationEvent = true;
+          result.Add(pd + "OEM Root Public Key 0 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey0).ToYesNoString());
+          result.Add(pd + "OEM Root Public Key 1 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey1).ToYesNoString());
+          result.Add(pd + "OEM Root Public Key 2 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey2).ToYesNoString());
+          result.Add(pd + "OEM Root Public Key 3 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey3).ToYesNoString());
+          SuppressInformationEvent = suppressInformationEvent;
+        }
+      }
+      finally
       {
-        SuppressInformationEvent = true;
-        result.Add(pd + "OEM Root Public Key 0 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey0).ToYesNoString());
-        result.Add(pd + "OEM Root Public Key 1 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey1).ToYesNoString());
-        result.Add(pd + "OEM Root Public Key 2 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey2).ToYesNoString());
-        result.Add(pd + "OEM Root Public Key 3 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey3).ToYesNoString());
-        SuppressInformationEvent = false;
+        SuppressInformationEvent = suppressInformationEvent;
       }
 
       return result.ToArray();

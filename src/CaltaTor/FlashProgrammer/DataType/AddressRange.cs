@@ -17,14 +17,11 @@ namespace CaltaTor.FlashProgrammer.DataType
             End = end;
         }
 
-        /// <summary>
-        /// Computed in uint before widening, so the full range 0-0xFFFFFFFF wraps to 0.
-        /// </summary>
         public long Size
         {
             get
             {
-                return End - Start + 1;
+                return (long)End - Start + 1;
             }
         }
 

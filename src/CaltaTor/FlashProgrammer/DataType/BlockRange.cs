@@ -64,18 +64,17 @@ namespace CaltaTor.FlashProgrammer.DataType
             // themselves.
             if (Start <= End)
             {
-                // End is inclusive, so (5, 5) yields the single block 5. If End equals
-                // int.MaxValue, i++ overflows and the loop never stops.
-                for (int i = Start; i <= End; i++)
+                // End is inclusive, so (5, 5) yields the single block 5.
+                for (long i = Start; i <= End; i++)
                 {
-                    yield return i;
+                    yield return (int)i;
                 }
             }
             else
             {
-                for (int i = End; i <= Start; i++)
+                for (long i = End; i <= Start; i++)
                 {
-                    yield return i;
+                    yield return (int)i;
                 }
             }
         }
