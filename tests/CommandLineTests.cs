@@ -71,6 +71,8 @@ namespace CaltaTor.FlashProgrammer.Tests
             Assert.Equal(Messages.Cli.InvalidOption("nothing"), unknown.Message);
             var missing = Assert.Throws<ArgumentException>(() => parser.Parse("-range", "0"));
             Assert.Equal(Messages.Cli.NoParameter("end", "range"), missing.Message);
+            var cut = Assert.Throws<ArgumentException>(() => parser.Parse("-range", "0", "--", "prog.mot"));
+            Assert.Equal(Messages.Cli.NoParameter("end", "range"), cut.Message);
             Assert.Throws<ArgumentException>(() => parser.ReadSingleOptionParameter("port"));
         }
 

@@ -197,6 +197,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                 if (arg == "--")
                 {
                     parseInfo.ProcessOption = "";
+                    parseInfo.ProcessParamNo = 0;
                     parseInfo.StopOptionParse = true;
                     continue;
                 }
