@@ -70,13 +70,13 @@ namespace CaltaTor.FlashProgrammer.Api
             DeviceType device,
             CommType comm,
             string commId,
-            InterfaceType jtagMode,
-            uint speed,
+            InterfaceType interfaceType,
+            uint flags,
             NT.RFP_IProc iproc,
             NT.RFP_QProc qproc
             )
         {
-            return NM.RFP_Open((uint)device, (uint)comm, commId, (uint)jtagMode, (uint)speed, iproc, qproc);
+            return NM.RFP_Open((uint)device, (uint)comm, commId, (uint)interfaceType, flags, iproc, qproc);
         }
 
         public virtual ApiErrorCode RFP_Close(
@@ -117,13 +117,13 @@ namespace CaltaTor.FlashProgrammer.Api
         /// </summary>
         public virtual ApiErrorCode RFP_Connect(
             IntPtr handle,
-            uint power,
-            uint samp,
-            uint baudrate,
+            uint modeEntry,
+            uint initialBaudrate,
+            uint flags,
             IntPtr rfpHex
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_ConnectEx(handle, power, samp, baudrate, rfpHex));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_ConnectEx(handle, modeEntry, initialBaudrate, flags, rfpHex));
         }
 
         /// <summary>
@@ -161,23 +161,23 @@ namespace CaltaTor.FlashProgrammer.Api
         }
 
         /// <summary>
-        /// unit is an array the native side fills in place alongside info.
+        /// baudrates is an array the native side fills in place alongside info.
         /// </summary>
         public virtual ApiErrorCode RFP_GetBaudrateInfo(
             IntPtr handle,
             ref NT.RFP_BaudrateInfo info,
-            uint[] unit
+            uint[] baudrates
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_GetBaudrateInfo(handle, ref info, unit));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_GetBaudrateInfo(handle, ref info, baudrates));
         }
 
         public virtual ApiErrorCode RFP_SetupBaudrate(
             IntPtr handle,
-            uint unit
+            uint baudrate
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_SetupBaudrate(handle, unit));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_SetupBaudrate(handle, baudrate));
         }
 
         public virtual ApiErrorCode RFP_GetDeviceString(
@@ -228,28 +228,28 @@ namespace CaltaTor.FlashProgrammer.Api
         }
 
         /// <summary>
-        /// eraseNum is the number of entries the native side reads from erase; range and sum are
-        /// passed through with no validation.
+        /// rangeNum is the number of entries the native side reads from startList and endList;
+        /// the lists and sumType are passed through with no validation.
         /// </summary>
         public virtual ApiErrorCode RFP_AutoProcedure(
             IntPtr handle,
-            AutoProcedureActions expr,
+            AutoProcedureActions actions,
             IntPtr rfpHex,
-            int eraseNum,
-            uint[] erase,
-            uint[] range,
-            SumTypes sum,
+            int rangeNum,
+            uint[] startList,
+            uint[] endList,
+            SumTypes sumType,
             uint flags
             )
         {
             return RfpConvert.UIntToErrorCodes(NM.RFP_AutoProcedure(
                 handle,
-                (uint)expr,
+                (uint)actions,
                 rfpHex,
-                (uint)eraseNum,
-                erase,
-                range,
-                (uint)sum,
+                (uint)rangeNum,
+                startList,
+                endList,
+                (uint)sumType,
                 flags
                 ));
         }
@@ -257,10 +257,10 @@ namespace CaltaTor.FlashProgrammer.Api
         public virtual ApiErrorCode RFP_Erase(
             IntPtr handle,
             AreaType region,
-            uint offset
+            uint flags
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_Erase(handle, (uint)region, offset));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_Erase(handle, (uint)region, flags));
         }
 
         public virtual ApiErrorCode RFP_Read(
@@ -279,30 +279,30 @@ namespace CaltaTor.FlashProgrammer.Api
         /// </summary>
         public virtual ApiErrorCode RFP_RangeBlankCheck(
             IntPtr handle,
-            uint address,
-            uint size,
+            uint startAddr,
+            uint endAddr,
             uint flags,
             out uint lastaddr
             )
         {
-             return RfpConvert.UIntToErrorCodes(NM.RFP_RangeBlankCheck(handle, address, size, flags, out lastaddr));
+             return RfpConvert.UIntToErrorCodes(NM.RFP_RangeBlankCheck(handle, startAddr, endAddr, flags, out lastaddr));
         }
 
         /// <summary>
-        /// rangeNum counts the entries described by range and offset; a negative value wraps when
-        /// cast to uint.
+        /// rangeNum counts the entries described by startList and endList; a negative value wraps
+        /// when cast to uint.
         /// </summary>
         public virtual ApiErrorCode RFP_RangeWriteArray(
             IntPtr handle,
             IntPtr rfpHex,
             int rangeNum,
-            uint[] range,
-            uint[] offset,
+            uint[] startList,
+            uint[] endList,
             uint flags
             )
         {
             return RfpConvert.UIntToErrorCodes(
-                NM.RFP_RangeWriteArray(handle, rfpHex, (uint)rangeNum, range, offset, flags)
+                NM.RFP_RangeWriteArray(handle, rfpHex, (uint)rangeNum, startList, endList, flags)
                 );
         }
 
@@ -310,13 +310,13 @@ namespace CaltaTor.FlashProgrammer.Api
             IntPtr handle,
             IntPtr rfpHex,
             int rangeNum,
-            uint[] range,
-            uint[] offset,
+            uint[] startList,
+            uint[] endList,
             uint flags
             )
         {
             return RfpConvert.UIntToErrorCodes(
-                NM.RFP_RangeReadArray(handle, rfpHex, (uint)rangeNum, range, offset, flags)
+                NM.RFP_RangeReadArray(handle, rfpHex, (uint)rangeNum, startList, endList, flags)
                 );
         }
 
@@ -329,8 +329,8 @@ namespace CaltaTor.FlashProgrammer.Api
             IntPtr handleSrc,
             IntPtr handleDst,
             int rangeNum,
-            uint[] range,
-            uint[] offset,
+            uint[] startList,
+            uint[] endList,
             uint flags
             )
         {
@@ -339,8 +339,8 @@ namespace CaltaTor.FlashProgrammer.Api
                 handleSrc,
                 handleDst,
                 (uint)rangeNum,
-                range,
-                offset,
+                startList,
+                endList,
                 flags
                 ));
         }
@@ -377,11 +377,11 @@ namespace CaltaTor.FlashProgrammer.Api
 
         public virtual ApiErrorCode RFP_BootCommand(
             IntPtr handle,
-            BootCommandType expr,
+            BootCommandType command,
             uint flags
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_BootCommand(handle, (uint)expr, flags));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_BootCommand(handle, (uint)command, flags));
         }
 
         public virtual ApiErrorCode RFP_SetupExternalLoader(
@@ -434,10 +434,10 @@ namespace CaltaTor.FlashProgrammer.Api
         public virtual ApiErrorCode RFPHex_SetPassword(
             IntPtr rfpHex,
             string password,
-            uint address
+            uint flags
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFPHex_SetPassword(rfpHex, password, address));
+            return RfpConvert.UIntToErrorCodes(NM.RFPHex_SetPassword(rfpHex, password, flags));
         }
 
         public virtual ApiErrorCode RFPHex_SetSecureLoaderPassword(
@@ -589,11 +589,11 @@ namespace CaltaTor.FlashProgrammer.Api
         /// </summary>
         public virtual ApiErrorCode RFP_SetDrvConfig(
             IntPtr handle,
-            uint expr,
-            NT.RFP_DProc data
+            uint type,
+            NT.RFP_DProc proc
             )
         {
-            return RfpConvert.UIntToErrorCodes(NM.RFP_SetDrvConfig(handle, expr, data));
+            return RfpConvert.UIntToErrorCodes(NM.RFP_SetDrvConfig(handle, type, proc));
         }
 
     }

@@ -61,7 +61,7 @@ namespace CaltaTor.FlashProgrammer.Native
         /// Query callback passed to RFP_Open next to the information callback. It has the same
         /// lifetime rule: the delegate instance has to stay referenced until RFP_Close returns.
         /// </summary>
-        public delegate uint RFP_QProc(IntPtr proc_id, uint id, uint index, uint info_type, IntPtr info, out uint data);
+        public delegate uint RFP_QProc(IntPtr proc_id, uint type, uint id_type, uint size, IntPtr data, out uint output);
 
         /// <summary>
         /// Packed layout with byte counters placed before fixed arrays. Each count field gives how
@@ -175,7 +175,7 @@ namespace CaltaTor.FlashProgrammer.Native
         /// alive only for the duration of the call, so the caller must hold a reference for as long
         /// as the handle stays open, or native code may call into a collected delegate.
         /// </summary>
-        public delegate uint RFP_IProc(IntPtr proc_id, uint id, uint info_type, uint a3, IntPtr info_data);
+        public delegate uint RFP_IProc(IntPtr proc_id, uint type, uint process, uint parameter, IntPtr data);
 
         /// <summary>
         /// Eight uints followed by a 64-character name, so each element is 96 bytes. Arrays passed
@@ -201,10 +201,10 @@ namespace CaltaTor.FlashProgrammer.Native
         }
 
         /// <summary>
-        /// Driver callback registered through RFP_SetDrvConfig. string_data arrives as a raw
-        /// pointer, so the text must be copied out inside the callback and the pointer not kept.
+        /// Driver callback registered through RFP_SetDrvConfig. data arrives as a raw pointer, so
+        /// the bytes must be copied out inside the callback and the pointer not kept.
         /// </summary>
-        public delegate void RFP_DProc(IntPtr proc_id, uint level, uint device_id, IntPtr string_data);
+        public delegate void RFP_DProc(IntPtr proc_id, uint type, uint size, IntPtr data);
 
     }
 
@@ -237,19 +237,19 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_GetLastErrorString.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_GetLastErrorString")]
-        public static extern uint RFP_GetLastErrorString(uint data_size, System.Text.StringBuilder output_data, uint flag);
+        public static extern uint RFP_GetLastErrorString(uint language, System.Text.StringBuilder buffer, uint capacity);
 
         /// <summary>
         /// RFP_GetCommList.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_GetCommList")]
-        public static extern uint RFP_GetCommList(uint index, uint flag, [Out] NativeType.RFP_CommListInfo[] output_data);
+        public static extern uint RFP_GetCommList(uint comm_type, uint max_count, [Out] NativeType.RFP_CommListInfo[] info_list);
 
         /// <summary>
         /// RFP_Open.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_Open")]
-        public static extern IntPtr RFP_Open(uint info_type, uint language, string comm_name, uint comm_flag, uint flag, NativeType.RFP_IProc callback, NativeType.RFP_QProc func_q);
+        public static extern IntPtr RFP_Open(uint device_type, uint comm_type, string comm_name, uint interface_type, uint flag, NativeType.RFP_IProc information_proc, NativeType.RFP_QProc query_proc);
 
         /// <summary>
         /// RFP_Close.
@@ -273,19 +273,19 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_SetIO.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_SetIO")]
-        public static extern uint RFP_SetIO(IntPtr proc_id, uint tmOut, uint Value);
+        public static extern uint RFP_SetIO(IntPtr proc_id, uint value, uint mask);
 
         /// <summary>
         /// RFP_ConnectEx.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_ConnectEx")]
-        public static extern uint RFP_ConnectEx(IntPtr proc_id, uint type, uint mode, uint baud, IntPtr entry_data);
+        public static extern uint RFP_ConnectEx(IntPtr proc_id, uint mode_entry, uint baud, uint flag, IntPtr connect_info);
 
         /// <summary>
         /// RFP_SetConnectInfo.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_SetConnectInfo")]
-        public static extern uint RFP_SetConnectInfo(IntPtr proc_id, uint protocol, uint flags, Byte[] input_data);
+        public static extern uint RFP_SetConnectInfo(IntPtr proc_id, uint type, uint size, Byte[] input_data);
 
         /// <summary>
         /// RFP_GetClockInfo.
@@ -315,13 +315,13 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_GetDeviceString.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_GetDeviceString")]
-        public static extern uint RFP_GetDeviceString(IntPtr proc_id, uint device_type, System.Text.StringBuilder device_name);
+        public static extern uint RFP_GetDeviceString(IntPtr proc_id, uint type, System.Text.StringBuilder buffer);
 
         /// <summary>
         /// RFP_GetDeviceInfo.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_GetDeviceInfo")]
-        public static extern uint RFP_GetDeviceInfo(IntPtr proc_id, uint id, out uint device_type);
+        public static extern uint RFP_GetDeviceInfo(IntPtr proc_id, uint type, out uint value);
 
         /// <summary>
         /// RFP_GetMemoryInfo.
@@ -345,7 +345,7 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_AutoProcedure.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_AutoProcedure")]
-        public static extern uint RFP_AutoProcedure(IntPtr proc_id, uint command, IntPtr handle, uint flags, uint[] areaparam, uint[] optionparam, uint a6, uint a7);
+        public static extern uint RFP_AutoProcedure(IntPtr proc_id, uint actions, IntPtr handle, uint list_num, uint[] start_list, uint[] end_list, uint sum_type, uint flags);
 
         /// <summary>
         /// RFP_Erase.
@@ -363,25 +363,25 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_RangeBlankCheck.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_RangeBlankCheck")]
-        public static extern uint RFP_RangeBlankCheck(IntPtr proc_id, uint area, uint startAddr, uint endAddr, out uint resultValue);
+        public static extern uint RFP_RangeBlankCheck(IntPtr proc_id, uint startAddr, uint endAddr, uint flag, out uint resultValue);
 
         /// <summary>
         /// RFP_RangeWriteArray.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_RangeWriteArray")]
-        public static extern uint RFP_RangeWriteArray(IntPtr proc_id, IntPtr hex_handle, uint area, uint[] addr_list, uint[] size_list, uint list_num);
+        public static extern uint RFP_RangeWriteArray(IntPtr proc_id, IntPtr hex_handle, uint list_num, uint[] start_list, uint[] end_list, uint flag);
 
         /// <summary>
         /// RFP_RangeReadArray.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_RangeReadArray")]
-        public static extern uint RFP_RangeReadArray(IntPtr proc_id, IntPtr hex_handle, uint area, uint[] addr_list, uint[] size_list, uint list_num);
+        public static extern uint RFP_RangeReadArray(IntPtr proc_id, IntPtr hex_handle, uint list_num, uint[] start_list, uint[] end_list, uint flag);
 
         /// <summary>
         /// RFP_RangeCopyHex.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_RangeCopyHex")]
-        public static extern uint RFP_RangeCopyHex(IntPtr proc_id, IntPtr dst_handle, IntPtr src_handle, uint area, uint[] addr_list, uint[] size_list, uint list_num);
+        public static extern uint RFP_RangeCopyHex(IntPtr proc_id, IntPtr src_handle, IntPtr dst_handle, uint list_num, uint[] start_list, uint[] end_list, uint flag);
 
         /// <summary>
         /// RFP_WriteDeviceOption.
@@ -423,7 +423,7 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFP_GetExternalLoaderList.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFP_GetExternalLoaderList")]
-        public static extern uint RFP_GetExternalLoaderList(IntPtr proc_id, uint index, [Out] NativeType.RFP_ExternalLoaderInfo[] info_list);
+        public static extern uint RFP_GetExternalLoaderList(IntPtr proc_id, uint max_count, [Out] NativeType.RFP_ExternalLoaderInfo[] info_list);
 
         /// <summary>
         /// RFPHex_Create.
@@ -441,19 +441,19 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFPHex_SetPassword.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_SetPassword", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_SetPassword(IntPtr hex_handle, string password, uint password_size);  // multi-byte
+        public static extern uint RFPHex_SetPassword(IntPtr hex_handle, string password, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_SetSecureLoaderPassword.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_SetSecureLoaderPassword", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_SetSecureLoaderPassword(IntPtr hex_handle, int id_offset, byte[] first_id, byte[] second_id);
+        public static extern uint RFPHex_SetSecureLoaderPassword(IntPtr hex_handle, int size, byte[] first_password, byte[] second_password);
 
         /// <summary>
         /// RFPHex_LoadFileOffset.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_LoadFileOffset", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_LoadFileOffset(IntPtr hex_handle, string file_name, uint flag, uint offset);  // multi-byte
+        public static extern uint RFPHex_LoadFileOffset(IntPtr hex_handle, string file_name, uint offset, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_LoadBinary.
@@ -465,37 +465,37 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFPHex_LoadKey.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_LoadKey", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_LoadKey(IntPtr hex_handle, uint flag, string file_name, uint size);  // multi-byte
+        public static extern uint RFPHex_LoadKey(IntPtr hex_handle, uint type, string file_name, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_LoadUserKey.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_LoadUserKey", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_LoadUserKey(IntPtr hex_handle, uint flag, string file_name, uint size);  // multi-byte
+        public static extern uint RFPHex_LoadUserKey(IntPtr hex_handle, uint type, string file_name, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_SaveFile.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_SaveFile", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_SaveFile(IntPtr hex_handle, string file_name, uint flag, uint file_type);  // multi-byte
+        public static extern uint RFPHex_SaveFile(IntPtr hex_handle, string file_name, uint file_type, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_SaveBinary.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_SaveBinary", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_SaveBinary(IntPtr hex_handle, string file_name, uint flag, uint size, uint offset);  // multi-byte
+        public static extern uint RFPHex_SaveBinary(IntPtr hex_handle, string file_name, uint address, uint size, uint flag);  // multi-byte
 
         /// <summary>
         /// RFPHex_SetData.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_SetData")]
-        public static extern uint RFPHex_SetData(IntPtr hex_handle, uint area, uint address, byte[] data, uint size);
+        public static extern uint RFPHex_SetData(IntPtr hex_handle, uint address, uint size, byte[] data, uint flag);
 
         /// <summary>
         /// RFPHex_GetData.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_GetData")]
-        public static extern uint RFPHex_GetData(IntPtr hex_handle, uint area, uint address, [Out] byte[] data, uint size);
+        public static extern uint RFPHex_GetData(IntPtr hex_handle, uint address, uint size, [Out] byte[] data, uint flag);
 
         /// <summary>
         /// RFPHex_SetOption.
@@ -525,7 +525,7 @@ namespace CaltaTor.FlashProgrammer.Native
         /// RFPHex_GetFileInfo.
         /// </summary>
         [DllImport("RFP", EntryPoint = "RFPHex_GetFileInfo", CharSet = CharSet.Ansi)]
-        public static extern uint RFPHex_GetFileInfo(string file_name, out uint file_type, out uint internal_version);
+        public static extern uint RFPHex_GetFileInfo(string file_name, out uint file_size, out uint file_crc);
 
         /// <summary>
         /// RFP_SetDrvConfig.
