@@ -12,9 +12,9 @@ namespace CaltaTor.FlashProgrammer
     /// </summary>
     public class Messages
     {
-        public static string RangeLogMessage(Flash target, AreaType areaELm, AddressRange r)
+        public static string RangeLogMessage(Flash target, AreaType area, AddressRange r)
         {
-            var name = $"[{target.Device.Memory.GetAreaDisplayName(areaELm)}]";
+            var name = $"[{target.Device.Memory.GetAreaDisplayName(area)}]";
             // The bracketed area name is padded to 20 characters so the address ranges line up in
             // a column.
             return $"  {name,-20} {r.DisplayString}";
@@ -24,9 +24,9 @@ namespace CaltaTor.FlashProgrammer
             var name = $"[{target.Device.Memory.GetAreaDisplayName(r)}]";
             return $"  {name,-20} {r.DisplayString}";
         }
-        public static string RangeLogMessage(Flash target, AreaType areaELm)
+        public static string RangeLogMessage(Flash target, AreaType area)
         {
-            var name = $"[{target.Device.Memory.GetAreaDisplayName(areaELm)}]";
+            var name = $"[{target.Device.Memory.GetAreaDisplayName(area)}]";
             return $"  {name,-20}";
         }
         /// <summary>

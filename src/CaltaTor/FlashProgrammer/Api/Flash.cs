@@ -271,11 +271,11 @@ namespace CaltaTor.FlashProgrammer.Api
     /// </summary>
     /// <param name="flash">The flash.</param>
     /// <param name="type">The type.</param>
-    /// <param name="pid">The pid.</param>
-    /// <param name="param1">The param1.</param>
-    /// <param name="param2">The param2.</param>
+    /// <param name="process">The process.</param>
+    /// <param name="parameter">The parameter.</param>
+    /// <param name="data">The data.</param>
     /// <returns></returns>
-    internal uint InternalInformationProc(IntPtr flash, uint type, uint pid, uint param1, IntPtr param2)
+    internal uint InternalInformationProc(IntPtr flash, uint type, uint process, uint parameter, IntPtr data)
     {
       // When suppressed, every information event is dropped and 0 goes back to native code, as if
       // no handler had answered.
@@ -285,10 +285,10 @@ namespace CaltaTor.FlashProgrammer.Api
       switch ((InformationEventType)type)
       {
         case InformationEventType.Begin:
-          OnFlashBegin?.Invoke(this, new FlashBeginEventArgs(pid, param1, param2));
+          OnFlashBegin?.Invoke(this, new FlashBeginEventArgs(process, parameter, data));
           break;
         case InformationEventType.End:
-          OnFlashEnd?.Invoke(this, new FlashEndEventArgs(pid, param1, param2));
+          OnFlashEnd?.Invoke(this, new FlashEndEventArgs(process, parameter, data));
           break;
         case InformationEventType.Progress:
           // Progress and area events are skipped when the flag is set. The flag is only ever false
@@ -297,18 +297,18 @@ namespace CaltaTor.FlashProgrammer.Api
             return 0;
           // Only the progress handler returns a value, and that value is passed back to native
           // code. With no handler subscribed, 0 is returned.
-          result = OnFlashProgressChanged?.Invoke(this, new FlashProgressChangedEventArgs(pid, param1, param2));
+          result = OnFlashProgressChanged?.Invoke(this, new FlashProgressChangedEventArgs(process, parameter, data));
           break;
         case InformationEventType.Area:
           if (SuppressProgressAndAreaEvent)
             return 0;
-          OnFlashAreaChanged?.Invoke(this, new FlashAreaChangedEventArgs(pid, param1, param2));
+          OnFlashAreaChanged?.Invoke(this, new FlashAreaChangedEventArgs(process, parameter, data));
           break;
         case InformationEventType.Warning:
-          OnFlashWarning?.Invoke(this, new FlashWarningEventArgs(pid, param1, param2));
+          OnFlashWarning?.Invoke(this, new FlashWarningEventArgs(process, parameter, data));
           break;
         case InformationEventType.Message:
-          OnFlashLogMessage?.Invoke(this, new FlashLogMessageEventArgs(pid, param1, param2));
+          OnFlashLogMessage?.Invoke(this, new FlashLogMessageEventArgs(process, parameter, data));
           break;
         default:
           // Unknown event types throw here, and the exception is raised inside a native callback.
@@ -559,27 +559,27 @@ namespace CaltaTor.FlashProgrammer.Api
     /// <returns></returns>
     public virtual bool SetModePin(UserPort port)
     {
-      // Bit n of each mask maps to pin IOn. For example, IO0 high and IO2 driven low give valueP
-      // 0x01 and set bits 0 and 2 in valueM1.
-      uint valueP = 0;
-      uint valueM1 = 0;
-      // In valueP, a set bit means the pin is not low.
-      valueP |= (uint)(port.IO0.IsLow ? 0x0000 : 0x0001);
-      valueP |= (uint)(port.IO1.IsLow ? 0x0000 : 0x0002);
-      valueP |= (uint)(port.IO2.IsLow ? 0x0000 : 0x0004);
-      valueP |= (uint)(port.IO3.IsLow ? 0x0000 : 0x0008);
-      valueP |= (uint)(port.IO4.IsLow ? 0x0000 : 0x0010);
-      valueP |= (uint)(port.IO5.IsLow ? 0x0000 : 0x0020);
+      // Bit n of value and mask maps to pin IOn. For example, IO0 high and IO2 driven low give
+      // value 0x01 and set bits 0 and 2 in mask.
+      uint value = 0;
+      uint mask = 0;
+      // In value, a set bit means the pin is not low.
+      value |= (uint)(port.IO0.IsLow ? 0 : IOPorts.IO0);
+      value |= (uint)(port.IO1.IsLow ? 0 : IOPorts.IO1);
+      value |= (uint)(port.IO2.IsLow ? 0 : IOPorts.IO2);
+      value |= (uint)(port.IO3.IsLow ? 0 : IOPorts.IO3);
+      value |= (uint)(port.IO4.IsLow ? 0 : IOPorts.IO4);
+      value |= (uint)(port.IO5.IsLow ? 0 : IOPorts.IO5);
 
-      // In valueM1, a set bit means the pin is not high impedance, that is, it is driven.
-      valueM1 |= (uint)(port.IO0.IsHiZ ? 0x0000 : 0x0001);
-      valueM1 |= (uint)(port.IO1.IsHiZ ? 0x0000 : 0x0002);
-      valueM1 |= (uint)(port.IO2.IsHiZ ? 0x0000 : 0x0004);
-      valueM1 |= (uint)(port.IO3.IsHiZ ? 0x0000 : 0x0008);
-      valueM1 |= (uint)(port.IO4.IsHiZ ? 0x0000 : 0x0010);
-      valueM1 |= (uint)(port.IO5.IsHiZ ? 0x0000 : 0x0020);
+      // In mask, a set bit means the pin is not high impedance, that is, it is driven.
+      mask |= (uint)(port.IO0.IsHiZ ? 0 : IOPorts.IO0);
+      mask |= (uint)(port.IO1.IsHiZ ? 0 : IOPorts.IO1);
+      mask |= (uint)(port.IO2.IsHiZ ? 0 : IOPorts.IO2);
+      mask |= (uint)(port.IO3.IsHiZ ? 0 : IOPorts.IO3);
+      mask |= (uint)(port.IO4.IsHiZ ? 0 : IOPorts.IO4);
+      mask |= (uint)(port.IO5.IsHiZ ? 0 : IOPorts.IO5);
 
-      return ApiCallResult(Api.RFP_SetIO(Handle, valueP, valueM1), nameof(SetModePin));
+      return ApiCallResult(Api.RFP_SetIO(Handle, value, mask), nameof(SetModePin));
     }
 
     /// <summary>
@@ -943,33 +943,33 @@ namespace CaltaTor.FlashProgrammer.Api
     public virtual string[] GetSignatureMessage(bool withKeyInformation = false)
     {
       List<string> result = new List<string>();
-      string pd = "    ";
+      string indent = "    ";
       result.Add("Signature:");
       
       // Device throws InvalidOperationException when GetDeviceInfo has not run since the last
       // open.
       if (!Device.DeviceName.IsNullOrWhiteSpace())
-        result.Add(pd + "Device: " + Device.DeviceName);
+        result.Add(indent + "Device: " + Device.DeviceName);
       if (!Device.DeviceVersion.IsNullOrWhiteSpace())
-        result.Add(pd + "Boot Firmware Version: " + Device.DeviceVersion);
+        result.Add(indent + "Boot Firmware Version: " + Device.DeviceVersion);
       if (!Device.DeviceID.IsNullOrWhiteSpace())
-        result.Add(pd + "Device Unique ID: " + Device.DeviceID);
+        result.Add(indent + "Device Unique ID: " + Device.DeviceID);
       if (!Device.DeviceCode.IsNullOrWhiteSpace())
-        result.Add(pd + "Device Code: " + Device.DeviceCode);
+        result.Add(indent + "Device Code: " + Device.DeviceCode);
 
       if (Device.HasExternalFlashDevice)
       {
-        result.Add(pd + "External Flash Info: ");
+        result.Add(indent + "External Flash Info: ");
         if (!Device.ExtFlashName.IsNullOrWhiteSpace())
-          result.Add(pd + pd + "Device name: " + Device.ExtFlashName);
+          result.Add(indent + indent + "Device name: " + Device.ExtFlashName);
         if (!Device.ExtFlashSize.IsNullOrWhiteSpace())
-          result.Add(pd + pd + "Size: " + Device.ExtFlashSize);
+          result.Add(indent + indent + "Size: " + Device.ExtFlashSize);
         if (!Device.ExtFlashManufacturerID.IsNullOrWhiteSpace())
-          result.Add(pd + pd + "Manufacturer ID: " + Device.ExtFlashManufacturerID);
+          result.Add(indent + indent + "Manufacturer ID: " + Device.ExtFlashManufacturerID);
         if (!Device.ExtFlashDeviceType.IsNullOrWhiteSpace())
-          result.Add(pd + pd + "Device type: " + Device.ExtFlashDeviceType);
+          result.Add(indent + indent + "Device type: " + Device.ExtFlashDeviceType);
         if (!Device.ExtFlashDeviceDensity.IsNullOrWhiteSpace())
-          result.Add(pd + pd + "Device density: " + Device.ExtFlashDeviceDensity);
+          result.Add(indent + indent + "Device density: " + Device.ExtFlashDeviceDensity);
       }
 
       // The caller's own setting is given back after the reads, also when one of them throws.
@@ -981,36 +981,36 @@ namespace CaltaTor.FlashProgrammer.Api
           // Information events are muted during these reads so that showing the signature fires no
           // begin, end or progress events.
           SuppressInformationEvent = true;
-          result.Add(pd + "Current state: " + ReadState().DisplayName());
-          result.Add(pd + "SECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.SecKey).ToYesNoString());
-          result.Add(pd + "NONSECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.NonSecKey).ToYesNoString());
-          result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
+          result.Add(indent + "Current state: " + ReadState().DisplayName());
+          result.Add(indent + "SECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.SecKey).ToYesNoString());
+          result.Add(indent + "NONSECDBG Key Injection: " + HasStateKeyInDevice(OptionDataType.NonSecKey).ToYesNoString());
+          result.Add(indent + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
           SuppressInformationEvent = suppressInformationEvent;
         }
         if (Device.HasTrustZoneType2)
         {
           SuppressInformationEvent = true;
-          result.Add(pd + "Current state: " + ReadState().DisplayName());
-          result.Add($"{pd}Current Authentication Level: {Device.AuthenticationLevel}");
-          result.Add(pd + "AL2 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL2Key).ToYesNoString());
-          result.Add(pd + "AL1 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL1Key).ToYesNoString());
-          result.Add(pd + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
+          result.Add(indent + "Current state: " + ReadState().DisplayName());
+          result.Add($"{indent}Current Authentication Level: {Device.AuthenticationLevel}");
+          result.Add(indent + "AL2 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL2Key).ToYesNoString());
+          result.Add(indent + "AL1 Key Injection: " + HasStateKeyInDevice(OptionDataType.AL1Key).ToYesNoString());
+          result.Add(indent + "RMA Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaKey).ToYesNoString());
           SuppressInformationEvent = suppressInformationEvent;
         }
         // Unlike the blocks around it, these reads run without suppressing information events.
         if (withKeyInformation && Device.HasTrustZone)
         {
-          result.Add(pd + "BLANK Key Injection: " + HasStateKeyInDevice(OptionDataType.BlankKey).ToYesNoString());
-          result.Add(pd + "RMA ACK Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaAckKey).ToYesNoString());
+          result.Add(indent + "BLANK Key Injection: " + HasStateKeyInDevice(OptionDataType.BlankKey).ToYesNoString());
+          result.Add(indent + "RMA ACK Key Injection: " + HasStateKeyInDevice(OptionDataType.RmaAckKey).ToYesNoString());
         }
 
         if (Device.IsRA8x2)
         {
           SuppressInformationEvent = true;
-          result.Add(pd + "OEM Root Public Key 0 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey0).ToYesNoString());
-          result.Add(pd + "OEM Root Public Key 1 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey1).ToYesNoString());
-          result.Add(pd + "OEM Root Public Key 2 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey2).ToYesNoString());
-          result.Add(pd + "OEM Root Public Key 3 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey3).ToYesNoString());
+          result.Add(indent + "OEM Root Public Key 0 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey0).ToYesNoString());
+          result.Add(indent + "OEM Root Public Key 1 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey1).ToYesNoString());
+          result.Add(indent + "OEM Root Public Key 2 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey2).ToYesNoString());
+          result.Add(indent + "OEM Root Public Key 3 Injection: " + HasStateKeyInDevice(OptionDataType.OemRootKey3).ToYesNoString());
           SuppressInformationEvent = suppressInformationEvent;
         }
       }
@@ -1028,13 +1028,13 @@ namespace CaltaTor.FlashProgrammer.Api
     public virtual string[] GetMemorySizeMessage()
     {
       List<string> result = new List<string>();
-      string pd = "    ";
+      string indent = "    ";
       result.Add("Memory Info:");
       foreach (var memory in Device.Memory.Areas)
       {
         // Addresses are formatted as 8-digit hex. For example, 0 to 3FFFF prints as "00000000 -
         // 0003FFFF".
-        result.Add($"{pd}{memory.StartAddress:X8} - {memory.EndAddress:X8}: {memory.DisplayName} (Block Size: {memory.BlockSize.ToByteSizeWithUnit()})");
+        result.Add($"{indent}{memory.StartAddress:X8} - {memory.EndAddress:X8}: {memory.DisplayName} (Block Size: {memory.BlockSize.ToByteSizeWithUnit()})");
       }
 
       return result.ToArray();
@@ -1308,21 +1308,21 @@ namespace CaltaTor.FlashProgrammer.Api
       var result = new ExternalLoaderInfo(info);
 
       List<string> re = new List<string>();
-      string pd = "    ";
+      string indent = "    ";
       re.Add("External loader information:");
-      re.Add(pd + "Name: " + result.Name);
-      re.Add(pd + "Loader file name: " + result.LoaderFileName);
-      re.Add(pd + "Device name: " + result.DeviceName);
-      re.Add(pd + "Start address: 0x" + result.StartAddress.ToHexString(8));
-      re.Add(pd + "External memory name: " + result.ExternalMemorynName);
-      re.Add(pd + "External memory size: 0x" + result.ExternalMemorySize.ToHexString(8));
-      re.Add(pd + "Write unit: 0x" + result.WriteUnit.ToHexString(8));
-      re.Add(pd + "Sector: [Size : Count]");
+      re.Add(indent + "Name: " + result.Name);
+      re.Add(indent + "Loader file name: " + result.LoaderFileName);
+      re.Add(indent + "Device name: " + result.DeviceName);
+      re.Add(indent + "Start address: 0x" + result.StartAddress.ToHexString(8));
+      re.Add(indent + "External memory name: " + result.ExternalMemoryName);
+      re.Add(indent + "External memory size: 0x" + result.ExternalMemorySize.ToHexString(8));
+      re.Add(indent + "Write unit: 0x" + result.WriteUnit.ToHexString(8));
+      re.Add(indent + "Sector: [Size : Count]");
       // Each sector entry is printed as hex size and decimal count. For example, Item1 0x1000 with
       // Item2 16 prints "Sector0: [0x00001000:16]".
       for (int i = 0; i < result.Sector.Count; i++)
       {
-        re.Add($"{pd}{pd}Sector{i}: [0x{result.Sector[i].Item1.ToHexString(8)}:{result.Sector[i].Item2}]");
+        re.Add($"{indent}{indent}Sector{i}: [0x{result.Sector[i].Item1.ToHexString(8)}:{result.Sector[i].Item2}]");
       }
 
       return re.ToArray();

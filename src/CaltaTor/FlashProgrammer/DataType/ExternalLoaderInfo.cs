@@ -11,7 +11,7 @@ namespace CaltaTor.FlashProgrammer.DataType
         public string LoaderFileName { get; }
         public string DeviceName { get; }
         public uint StartAddress { get; }
-        public string ExternalMemorynName { get; }
+        public string ExternalMemoryName { get; }
         public uint ExternalMemorySize { get; }
         public uint WriteUnit { get; }
 
@@ -26,7 +26,7 @@ namespace CaltaTor.FlashProgrammer.DataType
             LoaderFileName = nativeData.loader_file_name ?? "";
             DeviceName = nativeData.device_name ?? "";
             StartAddress = nativeData.start_address;
-            ExternalMemorynName = nativeData.external_memory_name ?? "";
+            ExternalMemoryName = nativeData.external_memory_name ?? "";
             ExternalMemorySize = nativeData.external_memory_size;
             WriteUnit = nativeData.write_unit;
             Sector = Enumerable.Range(0, nativeData.sector_num)
