@@ -91,14 +91,14 @@ namespace CaltaTor.FlashProgrammer
                 // The stored checksum is the CRC32 of the Header text XORed with the CRC32 of the
                 // Devices text. Value joins text content only, so attributes and element names are
                 // not covered.
-                uint data1 = CheckSum.CalcCRC32(xInfoElement.Value);
-                uint data2 = CheckSum.CalcCRC32(xDevicesElement.Value);
-                uint data3 = data1 ^ data2;
+                uint headerCrc = CheckSum.CalcCRC32(xInfoElement.Value);
+                uint devicesCrc = CheckSum.CalcCRC32(xDevicesElement.Value);
+                uint checksum = headerCrc ^ devicesCrc;
 
                 // The checksum is read as hex digits, without a 0x prefix.
-                uint data4 = uint.Parse(xChecksumElement.Value, System.Globalization.NumberStyles.HexNumber);
+                uint storedChecksum = uint.Parse(xChecksumElement.Value, System.Globalization.NumberStyles.HexNumber);
 
-                if (data3 != data4)
+                if (checksum != storedChecksum)
                 {
                     return false;
                 }
@@ -256,15 +256,13 @@ namespace CaltaTor.FlashProgrammer
         /// <returns>ノードの値を返します</returns>
         public string GetNode(string deviceName, string tag)
         {
-            string deviceKey = deviceName;
-
             try
             {
                 // Name must match exactly. A missing device or tag, or no loaded document,
                 // surfaces as TypeLoadException, and the original exception is dropped.
                 return _xDoc.Element("Devices")
                             .Elements("Device")
-                            .First(s => s.Element("Name").Value == deviceKey)
+                            .First(s => s.Element("Name").Value == deviceName)
                             .Element(tag).Value;
             }
             catch (Exception)
@@ -373,9 +371,9 @@ namespace CaltaTor.FlashProgrammer
             {
                 // Only tools that convert and for which IsAny(Api.Feature.SupportedTools) holds
                 // are listed. The key is the enum's numeric value.
-                if (RfpConvert.TryConvertToEnum(item, out CommTypeBaseName list) && ((CommType)list).IsAny(Api.Feature.SupportedTools))
+                if (RfpConvert.TryConvertToEnum(item, out CommTypeBaseName tool) && ((CommType)tool).IsAny(Api.Feature.SupportedTools))
                 {
-                    tools.Add(new((uint)list, ((CommType)list).DisplayName()));
+                    tools.Add(new((uint)tool, ((CommType)tool).DisplayName()));
                 }
             }
 

@@ -81,12 +81,12 @@ namespace Elmerex.FlashProgrammer
         /// </summary>
         public static string ToByteSizeWithUnit(this int value)
         {
-            int megaByteUnitWith5HEXA = 524288;
+            int halfMegabyte = 524288;
 
-            int mbCount = value / megaByteUnitWith5HEXA;
-            if (value % megaByteUnitWith5HEXA == 0 && mbCount >= 2)
+            int halfMegabytes = value / halfMegabyte;
+            if (value % halfMegabyte == 0 && halfMegabytes >= 2)
             {
-                return $"{mbCount * 0.5:f1} MB";
+                return $"{halfMegabytes * 0.5:f1} MB";
             }
             else if (value >= 1024)
             {

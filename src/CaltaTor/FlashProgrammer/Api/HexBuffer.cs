@@ -146,8 +146,7 @@ namespace CaltaTor.FlashProgrammer.Api
         /// </summary>
         public void Write(uint address, byte[] data)
         {
-            var flags = 0x200u;
-            ApiCallAlwaysSuccess(Api.RFPHex_SetData(Handle, address, data.Length, data, (uint)flags), "Write");
+            ApiCallAlwaysSuccess(Api.RFPHex_SetData(Handle, address, data.Length, data, (uint)FileFlags.Overwrite), "Write");
         }
 
         public void WriteUInt(uint address, uint data, bool isBigEndian = false)

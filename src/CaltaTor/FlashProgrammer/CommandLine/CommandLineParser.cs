@@ -108,10 +108,10 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                 }
                 Display.WriteLine("");
 
-                foreach (var category1 in _categoryOptionNames)
+                foreach (var categoryName in _categoryOptionNames)
                 {
-                    Display.WriteLine($"Options for {category1}:");
-                    foreach (var option in GetCategoryOptions(category1))
+                    Display.WriteLine($"Options for {categoryName}:");
+                    foreach (var option in GetCategoryOptions(categoryName))
                     {
                         Display.WriteUsageLine(option);
 
@@ -202,7 +202,6 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                     continue;
                 }
 
-                var currentArg = arg;
                 // A leading '/' or '-' starts an option, except a lone "-" and anything with two
                 // or more slashes (such as a path), which are taken as parameters; after "--"
                 // every argument is a parameter.
@@ -211,7 +210,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                     && arg.Count(s => s == '/') < 2
                     && !parseInfo.StopOptionParse)
                 {
-                    parseInfo.ProcessOption = currentArg.TrimStart(SeparatorChars);
+                    parseInfo.ProcessOption = arg.TrimStart(SeparatorChars);
                     parseInfo.ProcessParamNo = 0;
 
                     var opt = GetOption(parseInfo.ProcessOption, SelectedCategory);
@@ -228,7 +227,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                 {
                     // Quotes and surrounding spaces are stripped; an argument that is empty
                     // afterwards is skipped and does not advance the parameter index.
-                    var param = currentArg.Trim('"').Trim();
+                    var param = arg.Trim('"').Trim();
                     if (!param.IsNullOrWhiteSpace())
                     {
                         // With no option pending, ProcessOption is "" and the value goes to the
@@ -360,8 +359,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
             {
                 // Reading the first value of the first occurrence; an empty list throws, which is
                 // reported as a missing required option.
-                var singleValue = values[0][0];
-                return singleValue;
+                return values[0][0];
             }
             catch (Exception)
             {
@@ -372,8 +370,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
         public TEnum ReadSingleOptionParameter<TEnum>(string optName, IReadOnlyDictionary<string, TEnum> valueMap) where TEnum : Enum
         {
             var val = ReadSingleOptionParameter(optName);
-            var ret = ParameterConverter.ToEnum(val, valueMap);
-            return ret;
+            return ParameterConverter.ToEnum(val, valueMap);
         }
 
         public TEnum ReadSingleOptionParameterOrDefault<TEnum>(string optName, IReadOnlyDictionary<string, TEnum> valueMap, TEnum def) where TEnum : Enum
@@ -507,10 +504,8 @@ namespace CaltaTor.FlashProgrammer.CommandLine
             }
         }
 
-        void AddOptions(CommandLineData commandData, string categoryName = "")
+        void AddOptions(CommandLineData option, string categoryName = "")
         {
-            var option = commandData;
-
             // Names must be unique against both global options and the target category's options,
             // including aliases; when the category is global, every category is checked.
             Validate(GetAllOptions(categoryName).All(s => !s.CompareName(option.Name)), "Collision option name: " + option.Name);

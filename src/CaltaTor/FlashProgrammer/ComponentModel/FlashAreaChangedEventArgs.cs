@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace CaltaTor.FlashProgrammer.ComponentModel;
 
 /// <summary>
-/// フラッシュ通信 Flash_AreaChangd イベントに指定する値を格納するクラスです。
+/// フラッシュ通信 Flash_AreaChanged イベントに指定する値を格納するクラスです。
 /// </summary>
 public class FlashAreaChangedEventArgs : FlashEventArgs
 {

@@ -87,7 +87,7 @@ namespace CaltaTor.FlashProgrammer.DataType
             {
                 return address;
             }
-            return (uint)Math.Min(((address + (uint)1) + unitSize - 1) / unitSize * unitSize - 1, 0xFFFFFFFF);
+            return (uint)Math.Min(((address + 1u) + unitSize - 1) / unitSize * unitSize - 1, uint.MaxValue);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace CaltaTor.FlashProgrammer.DataType
         public uint EndAddress { get; set; }
 
         /// <summary>
-        /// Gets the total number of bytes in the x_Area address_ variable range.
+        /// Gets the total number of bytes from StartAddress to EndAddress.
         /// 
         /// Note that a part can support multiple areas that
         /// can overlap the same address range. That should only be 
