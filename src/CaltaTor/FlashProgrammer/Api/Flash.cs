@@ -330,9 +330,8 @@ namespace CaltaTor.FlashProgrammer.Api
     internal uint InternalQueryProc(IntPtr flash, uint type, uint idType, uint size, IntPtr data, out uint output)
     {
       int? result = null;
-      // Only query type 0, the ID request, is handled. Any other type throws from inside the
-      // callback.
-      if (type == 0)
+      // Only the ID request is handled. Any other type throws from inside the callback.
+      if ((QueryEventType)type == QueryEventType.IDAuthentication)
       {
         var e = new QueryIDEventArgs(idType, size, data);
         result = OnQueryID?.Invoke(this, e);
@@ -523,8 +522,8 @@ namespace CaltaTor.FlashProgrammer.Api
       // and from the finalizer without throwing.
       if (_flashHandle == IntPtr.Zero) return;
 
-      // Close type 0 is passed here, while Close lets the caller choose the type.
-      Api.RFP_Close(_flashHandle, 0);
+      // The normal close type is passed here, while Close lets the caller choose the type.
+      Api.RFP_Close(_flashHandle, (uint)CloseType.Normal);
       _flashHandle = IntPtr.Zero;
       ClearConnectionInfo();
     }
